@@ -1,0 +1,1108 @@
+using System;
+using System.Collections;
+using System.Runtime.InteropServices;
+
+internal partial class Module1
+{
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool arx(CMainModule* c, ArrayList modFiles)
+	{
+		// Only the subscribed items reported as installed are checked; the argument true is passed
+		// through unchanged.
+		ArrayList installedItems = getInstalledSubscribed(true);
+		string text = "";
+		foreach (string modFile in modFiles)
+		{
+			string fileName = modFile.ToLower();
+			ArrayList replacingItems = new ArrayList();
+			foreach (string itemId in installedItems)
+			{
+				// Each installed item has a manifest under workshop_uninstall named by its ID, one
+				// file path per line; an item without a manifest is skipped.
+				string uninstallPath = System.IO.Path.Combine("workshop_uninstall", itemId);
+				if (System.IO.File.Exists(uninstallPath))
+				{
+					// The reader is never disposed, so the manifest stays open until the reader is
+					// finalized.
+					System.IO.StreamReader streamReader = new System.IO.StreamReader(System.IO.File.OpenRead(uninstallPath));
+					while (!streamReader.EndOfStream)
+					{
+						string line = streamReader.ReadLine();
+						// Paths are compared case-insensitively by lowering both sides. Every
+						// matching line adds the ID again, so a manifest that lists the same path
+						// twice makes the item appear twice in the dialog.
+						if (line != null && line.ToLower() == fileName)
+						{
+							replacingItems.Add(itemId);
+						}
+					}
+				}
+			}
+			if (replacingItems.Count != 0)
+			{
+				text = text + fileName + "\r\nFile already added/replaced by\r\n";
+				foreach (string itemId in replacingItems)
+				{
+					string itemName = "";
+					// The item list is read as a pointer vector at offset 12 of the object from
+					// aob(): begin at +0, end at +4, four bytes per pointer, so the count is (end
+					// - begin) >> 2. With begin 0x1000 and end 0x1010 there are 4 items.
+					std.lq* items = (std.lq*)((byte*)aob() + 12);
+					for (uint index = 0u; index < (uint)(*(int*)((byte*)items + 4) - *(int*)items >> 2); index++)
+					{
+						CWorkshopItem* item = *(CWorkshopItem**)(*(int*)items + (int)(index * 4u));
+						// IDs are matched as decimal text, the same form as the manifest file
+						// names. If no item matches, the name stays empty and only the ID is
+						// listed.
+						if (Convert.ToString((long)ajq(item), 10) == itemId)
+						{
+							// When several items share the ID, the last one wins, because the loop
+							// does not stop at the first match.
+							itemName = ((ajr(item) != null) ? new string(ajr(item)) : "");
+						}
+					}
+					text = text + itemId + " " + itemName + "\r\n";
+				}
+				text += "\r\n";
+			}
+		}
+		bool flag = true;
+
+		// The dialog appears only when at least one mod file clashes; with no clashes, or an empty
+		// modFiles list, the result is true without asking.
+		if (text != "")
+		{
+			using (WorkshopInstaller.DialogForm dialogForm = new WorkshopInstaller.DialogForm())
+			{
+				dialogForm.TextMain.Text = text;
+				System.Windows.Forms.DialogResult dialogResult = dialogForm.ShowDialog();
+				if (flag)
+				{
+					// Only OK lets the install continue; closing the dialog any other way returns
+					// false.
+					flag = dialogResult == System.Windows.Forms.DialogResult.OK;
+				}
+			}
+		}
+		return flag;
+	}
+
+	/// <summary>
+	/// Converts a NUL-terminated string in the given code page to a newly allocated NUL-terminated
+	/// UTF-16 buffer from byx, which the caller must free. A null input gives null, and a
+	/// conversion failure also gives null.
+	/// </summary>
+	internal unsafe static char* CodePageToUnicode(int codePage, sbyte* src)
+	{
+		if (src == null)
+		{
+			return null;
+		}
+
+		sbyte* end = src;
+		if (*src != 0)
+		{
+			do
+			{
+				end++;
+			}
+			while (*end != 0);
+		}
+		int length = (int)(end - src);
+		// An empty input yields a buffer holding only the terminator, because MultiByteToWideChar
+		// reports failure for a zero length.
+		if (length == 0)
+		{
+			char* empty = (char*)(void*)byx(2u);
+			*empty = '\0';
+			return empty;
+		}
+		// The first call only measures the output: with a null buffer and size 0 it returns the
+		// UTF-16 unit count, which does not include a terminator because the input length is
+		// explicit.
+		int wideLength = MultiByteToWideChar((uint)codePage, 0u, src, length, null, 0);
+		if (wideLength == 0)
+		{
+			return null;
+		}
+		int bufferLength = wideLength + 1;
+		// Adds one unit for the terminator and doubles for the bytes; 5 units give 6 * 2 = 12
+		// bytes. A count above int.MaxValue becomes -1, so the allocation request is for
+		// 0xFFFFFFFF bytes instead of a wrapped small size.
+		int byteCount = (((uint)bufferLength <= 2147483647u) ? (bufferLength << 1) : (-1));
+		char* result = (char*)(void*)byx((uint)byteCount);
+		// The terminator is written before the second call because that call fills exactly
+		// wideLength units and adds none.
+		result[wideLength] = '\0';
+		if (MultiByteToWideChar((uint)codePage, 0u, src, length, result, wideLength) == 0)
+		{
+			// The buffer is freed on failure so that a null result never leaks memory.
+			byz(result);
+			return null;
+		}
+		return result;
+	}
+
+	internal unsafe static string asa(CMainModule* c, ulong uID)
+	{
+		string value = Convert.ToString((long)uID, 10);
+		return asa(c, value);
+	}
+
+	internal unsafe static int asg(CMainModule* c)
+	{
+		return *(int*)((byte*)c + 40);
+	}
+
+	internal unsafe static void ash(CMainModule* c, sbyte* text)
+	{
+		// An error is fatal: the process exits with code 0 once the box is closed.
+		System.Windows.Forms.MessageBox.Show(new string(text), "Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+		exit(0);
+	}
+
+	internal unsafe static void asi(CMainModule* c, sbyte* text)
+	{
+		System.Windows.Forms.MessageBox.Show(new string(text), "Warning", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
+	}
+
+	internal unsafe static void asj(CMainModule* c, int value)
+	{
+		WorkshopInstaller.LoadingForm.GetInstance().SetLoading(value);
+	}
+
+	internal unsafe static void ask(CMainModule* c)
+	{
+		// Blocks the calling thread and pumps Steam callbacks until the counter at +36 reaches the
+		// target at +40. If the target is never reached, the loop never ends.
+		while (*(int*)((byte*)c + 36) < *(int*)((byte*)c + 40))
+		{
+			SteamAPI_RunCallbacks();
+		}
+	}
+
+	internal unsafe static int asn(std.nj* c)
+	{
+		return 0;
+	}
+
+	internal unsafe static int aso(std.nj* c)
+	{
+		return 6;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool asp(std.nj* c)
+	{
+		return false;
+	}
+
+	internal unsafe static int asq(std.nj* c, _Mbstatet* _State, sbyte* _First1, sbyte* _Last1, uint _Count)
+	{
+		return axf(c, _State, _First1, _Last1, _Count);
+	}
+
+	internal unsafe static int asr(std.nj* c, _Mbstatet* _State, sbyte* _First2, sbyte* _Last2, sbyte** _Mid2)
+	{
+		*_Mid2 = _First2;
+		return 3;
+	}
+
+	internal unsafe static std.gj* asy(std.gj* c, long _Off)
+	{
+		*(long*)c = *(long*)c - _Off;
+		return c;
+	}
+
+	internal unsafe static long asz(std.gj* c, std.gj* _Right)
+	{
+		// Takes the difference of two positions, each stored as an offset at +0 plus a base at +8.
+		// ata gives the same sum for one position.
+		return *(long*)((byte*)c + 8) - *(long*)((byte*)_Right + 8) - *(long*)_Right + *(long*)c;
+	}
+
+	internal unsafe static long ata(std.gj* c)
+	{
+		return *(long*)((byte*)c + 8) + *(long*)c;
+	}
+
+	internal unsafe static void atc(std.nl* c, std.locale* _Loc)
+	{
+		std.ft* converter = axl(_Loc);
+		if (bzi((std.codecvt_base*)converter))
+		{
+			*(int*)((byte*)c + 56) = 0;
+			return;
+		}
+		*(int*)((byte*)c + 56) = (int)converter;
+		car((std.fs*)c);
+	}
+
+	/// <summary>
+	/// A null buffer with zero size requests unbuffered mode (4); anything else requests full
+	/// buffering (0). The stream is reinitialized only if setvbuf succeeds, otherwise the result is
+	/// null.
+	/// </summary>
+	internal unsafe static std.fs* ate(std.nl* c, sbyte* _Buffer, long _Count)
+	{
+		int mode;
+		if (_Buffer == null && _Count == 0L)
+		{
+			mode = 4;
+		}
+		else
+		{
+			mode = 0;
+		}
+		uint file = (uint)*(int*)((byte*)c + 76);
+		if (file != 0u && setvbuf((_iobuf*)file, _Buffer, mode, (uint)_Count) == 0)
+		{
+			avd(c, *(int*)((byte*)c + 76), std.nl._Initfl._Openfl);
+			return (std.fs*)c;
+		}
+		return null;
+	}
+
+	internal unsafe static int atl(std.nl* c, int _Meta)
+	{
+		sbyte* next = can((std.fs*)c);
+		// The first choice is to step back inside the current get buffer. This works when the
+		// previous byte matches _Meta, or when _Meta is -1, which means any byte.
+		if (next != null && (uint)cao((std.fs*)c) < (uint)next)
+		{
+			if (-1 == _Meta || (byte)next[-1] == _Meta)
+			{
+				cai((std.fs*)c);
+				return ((_Meta == -1) ? 0 : _Meta);
+			}
+		}
+		uint file = (uint)*(int*)((byte*)c + 76);
+		if (file != 0u && -1 != _Meta)
+		{
+			// ungetc is used only when no converter is set at +56, because the file's bytes would
+			// not match converted characters.
+			if (*(int*)((byte*)c + 56) == 0)
+			{
+				if (ungetc((byte)_Meta, (_iobuf*)file) != -1)
+				{
+					return _Meta;
+				}
+			}
+			// Otherwise the byte goes into the single-byte putback slot at +60, which can hold
+			// only one byte. A second putback while the slot is in use fails with -1.
+			sbyte* putback = (sbyte*)((byte*)c + 60);
+			if (can((std.fs*)c) != putback)
+			{
+				*putback = unchecked((sbyte)_Meta);
+				auz(c);
+				return _Meta;
+			}
+			return -1;
+		}
+		return -1;
+	}
+
+	internal unsafe static sbyte atn(int* _Meta)
+	{
+		return unchecked((sbyte)(*_Meta));
+	}
+
+	internal unsafe static void ato(std.nl* c)
+	{
+		uint file = (uint)*(int*)((byte*)c + 76);
+		if (file != 0u)
+		{
+			_unlock_file(file);
+		}
+	}
+
+	internal unsafe static void atp(std.nl* c)
+	{
+		uint file = (uint)*(int*)((byte*)c + 76);
+		if (file != 0u)
+		{
+			_lock_file(file);
+		}
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool ats(std.nh* c)
+	{
+		return *(int*)((byte*)c + 92) != 0;
+	}
+
+	internal unsafe static int atv(kv* c)
+	{
+		return 9784;
+	}
+
+	internal unsafe static void atw(std.lq* c)
+	{
+		*(int*)((byte*)c + 4) = *(int*)c;
+	}
+
+	internal unsafe static std.lq* atx(std.lq* c, std.lq* _Right)
+	{
+		if (c != _Right)
+		{
+			baj(c, (CWorkshopItem**)*(int*)_Right, (CWorkshopItem**)*(int*)((byte*)_Right + 4), default(std.forward_iterator_tag));
+		}
+		return c;
+	}
+
+	internal unsafe static void aty(std.lq* c, CWorkshopItem** _Val)
+	{
+		atz(c, _Val);
+	}
+
+	internal unsafe static void aub(std.lq* c)
+	{
+		avm(c);
+	}
+
+	internal unsafe static std.lq* auc(std.lq* c)
+	{
+		*(int*)c = 0;
+		*(int*)((byte*)c + 4) = 0;
+		*(int*)((byte*)c + 8) = 0;
+		return c;
+	}
+
+	internal unsafe static int aud(std.eu* c, sbyte* _First, sbyte* _Last)
+	{
+		uint index = 0u;
+		uint hash = 2166136261u;
+		int length = (int)(_Last - _First);
+		if (0u < (uint)length)
+		{
+			do
+			{
+				// This is the 32-bit FNV-1a hash with offset basis 2166136261 and prime 16777619;
+				// the multiply wraps mod 2^32. An empty range returns the basis.
+				hash = unchecked((hash ^ (byte)_First[index]) * 16777619u);
+				index++;
+			}
+			while (index < (uint)length);
+		}
+		return unchecked((int)hash);
+	}
+
+	internal unsafe static int auf(std.eu* c, sbyte* _First1, sbyte* _Last1, sbyte* _First2, sbyte* _Last2)
+	{
+		int comparison = _Strcoll(_First1, _Last1, _First2, _Last2, (_Collvec*)((byte*)c + 8));
+		int result;
+		// Collation results are reduced to -1, 0 or 1.
+		if (comparison < 0)
+		{
+			result = -1;
+		}
+		else if (comparison != 0)
+		{
+			result = 1;
+		}
+		else
+		{
+			result = 0;
+		}
+		return result;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool auh(std.eh* c)
+	{
+		return *(int*)((byte*)c + 16) == 0;
+	}
+
+	internal unsafe static uint aui(std.eh* c)
+	{
+		return (uint)*(int*)((byte*)c + 16);
+	}
+
+	internal unsafe static char* auj(std.eh* c)
+	{
+		char* data = (char*)c;
+		// Small-string layout for wide strings: a capacity of 8 or more at +20 means the data is
+		// on the heap behind the pointer at +0; a smaller capacity means the characters are stored
+		// inline.
+		if ((uint)*(int*)((byte*)c + 20) >= 8u)
+		{
+			data = (char*)*(int*)c;
+		}
+		return data;
+	}
+
+	internal unsafe static char* auk(std.eh* c, uint _Off)
+	{
+		char* data = (char*)c;
+		if ((uint)*(int*)((byte*)c + 20) >= 8u)
+		{
+			data = (char*)*(int*)c;
+		}
+		return data + _Off;
+	}
+
+	internal unsafe static void aul(std.dz* c, uint _Newsize, sbyte _Ch)
+	{
+		uint size = (uint)*(int*)((byte*)c + 16);
+		if (_Newsize <= size)
+		{
+			*(int*)((byte*)c + 16) = (int)_Newsize;
+			sbyte* data = (sbyte*)c;
+			// Narrow strings switch to heap storage at capacity 16; the size is at +16. Shrinking
+			// keeps the buffer and only moves the terminator.
+			if ((uint)*(int*)((byte*)c + 20) >= 16u)
+			{
+				data = (sbyte*)*(int*)c;
+			}
+			data[_Newsize] = 0;
+			return;
+		}
+		// Growing appends (_Newsize - size) copies of _Ch.
+		aog(c, _Newsize - size, _Ch);
+	}
+
+	internal unsafe static std.dz* aum(std.dz* c, sbyte* _Ptr)
+	{
+		sbyte* end = _Ptr;
+		if (*_Ptr != 0)
+		{
+			do
+			{
+				end++;
+			}
+			while (*end != 0);
+		}
+		int length = (int)(end - _Ptr);
+		return avy(c, _Ptr, (uint)length);
+	}
+
+	internal unsafe static std.dz* aum(std.dz* c, std.dz* _Right)
+	{
+		if (c != _Right)
+		{
+			sbyte* data = (sbyte*)_Right;
+			if ((uint)*(int*)((byte*)_Right + 20) >= 16u)
+			{
+				data = (sbyte*)*(int*)_Right;
+			}
+			avy(c, data, (uint)*(int*)((byte*)_Right + 16));
+		}
+		return c;
+	}
+
+	internal unsafe static void aun(std.ng* c)
+	{
+		apb((std.locale*)((byte*)c + 8));
+	}
+
+	internal unsafe static void auu(std.nm* c)
+	{
+		apb((std.locale*)((byte*)c + 8));
+	}
+
+	internal unsafe static void auz(std.nl* c)
+	{
+		sbyte* putback = (sbyte*)((byte*)c + 60);
+		if (cao((std.fs*)c) != putback)
+		{
+			*(int*)((byte*)c + 80) = (int)cao((std.fs*)c);
+			*(int*)((byte*)c + 84) = (int)cal((std.fs*)c);
+		}
+		// While the putback byte is active, the saved next and end pointers at +80 and +84 let ava
+		// restore the original buffer afterwards.
+		cas((std.fs*)c, putback, putback, (sbyte*)((byte*)c + 61));
+	}
+
+	internal unsafe static void ava(std.nl* c)
+	{
+		if (cao((std.fs*)c) == (sbyte*)((byte*)c + 60))
+		{
+			sbyte* savedBack = (sbyte*)*(int*)((byte*)c + 80);
+			cas((std.fs*)c, savedBack, savedBack, (sbyte*)*(int*)((byte*)c + 84));
+		}
+	}
+
+	internal unsafe static void avb(std.nl* c, std.ft* _Newcvt)
+	{
+		if (bzi((std.codecvt_base*)_Newcvt))
+		{
+			*(int*)((byte*)c + 56) = 0;
+			return;
+		}
+		*(int*)((byte*)c + 56) = (int)_Newcvt;
+		car((std.fs*)c);
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool avg(std.nl* c)
+	{
+		return *(int*)((byte*)c + 76) != 0;
+	}
+
+	internal unsafe static uint avj(sbyte* _Str)
+	{
+		sbyte* end = _Str;
+		if (*_Str != 0)
+		{
+			do
+			{
+				end++;
+			}
+			while (*end != 0);
+		}
+		return (uint)(int)(end - _Str);
+	}
+
+	internal unsafe static std.nn* avk(std.lq* c)
+	{
+		return (std.nn*)c;
+	}
+
+	internal unsafe static void avl(std.lq* c, CWorkshopItem** _First, CWorkshopItem** _Last)
+	{
+	}
+
+	internal unsafe static void avn(std.lq* c, CWorkshopItem** _First, CWorkshopItem** _Last)
+	{
+	}
+
+	internal unsafe static void avo(std.lq* c, std.lq* _Right, std.db tag)
+	{
+		baj(c, (CWorkshopItem**)*(int*)_Right, (CWorkshopItem**)*(int*)((byte*)_Right + 4), default(std.forward_iterator_tag));
+	}
+
+	internal unsafe static char* cbz(std.gh* c)
+	{
+		char* data = (char*)c;
+		if ((uint)*(int*)((byte*)c + 20) >= 8u)
+		{
+			data = (char*)*(int*)c;
+		}
+		return data;
+	}
+
+	internal unsafe static void avr(std.dz* c, uint _Newsize)
+	{
+		*(int*)((byte*)c + 16) = (int)_Newsize;
+		sbyte* data = (sbyte*)c;
+		if ((uint)*(int*)((byte*)c + 20) >= 16u)
+		{
+			data = (sbyte*)*(int*)c;
+		}
+		data[_Newsize] = 0;
+	}
+
+	internal unsafe static uint avs(std.dz* c)
+	{
+		return (uint)*(int*)((byte*)c + 16);
+	}
+
+	internal unsafe static sbyte* avt(std.dz* c)
+	{
+		sbyte* data = (sbyte*)c;
+		if ((uint)*(int*)((byte*)c + 20) >= 16u)
+		{
+			data = (sbyte*)*(int*)c;
+		}
+		return data;
+	}
+
+	internal unsafe static sbyte* avu(std.dz* c)
+	{
+		sbyte* data = (sbyte*)c;
+		if ((uint)*(int*)((byte*)c + 20) >= 16u)
+		{
+			data = (sbyte*)*(int*)c;
+		}
+		return data;
+	}
+
+	internal unsafe static std.dz* avx(std.dz* c, uint _Off, uint _Count)
+	{
+		if ((uint)*(int*)((byte*)c + 16) < _Off)
+		{
+			awv();
+		}
+		return awn(c, _Off, _Count);
+	}
+
+	internal unsafe static std.dz* avy(std.dz* c, sbyte* _Ptr)
+	{
+		sbyte* end = _Ptr;
+		if (*_Ptr != 0)
+		{
+			do
+			{
+				end++;
+			}
+			while (*end != 0);
+		}
+		int length = (int)(end - _Ptr);
+		return avy(c, _Ptr, (uint)length);
+	}
+
+	internal unsafe static void awc(std.dz* c, std.dz* _Right, std.db tag)
+	{
+		sbyte* data = (sbyte*)_Right;
+		if ((uint)*(int*)((byte*)_Right + 20) >= 16u)
+		{
+			data = (sbyte*)*(int*)_Right;
+		}
+		avy(c, data, (uint)*(int*)((byte*)_Right + 16));
+	}
+
+	internal static int awd()
+	{
+		return -1;
+	}
+
+	internal unsafe static int awe(int* _Meta)
+	{
+		int value = *_Meta;
+		int result;
+		if (value == -1)
+		{
+			result = 0;
+		}
+		else
+		{
+			result = value;
+		}
+		return result;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool awf(int* _Left, int* _Right)
+	{
+		return *_Left == *_Right;
+	}
+
+	internal unsafe static int awg(sbyte* _Ch)
+	{
+		return unchecked((byte)(*_Ch));
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool awh(std.ci* c, std.ci* _Right)
+	{
+		return *(int*)c != *(int*)_Right;
+	}
+
+	internal unsafe static void awi(std.nm* c)
+	{
+		std.locale* locale = (std.locale*)((byte*)c + 8);
+		*(int*)c = (int)ayl(locale);
+		*(int*)((byte*)c + 4) = (int)axa(locale);
+	}
+
+	internal unsafe static std.nn* awj(std.no* c)
+	{
+		return (std.nn*)c;
+	}
+
+	internal unsafe static std.nn* ccg(std.lq* c)
+	{
+		return (std.nn*)c;
+	}
+
+	internal unsafe static std.gu* awl(std.dz* c, std.gu* e)
+	{
+		sbyte* data = (sbyte*)c;
+		if ((uint)*(int*)((byte*)c + 20) >= 16u)
+		{
+			data = (sbyte*)*(int*)c;
+		}
+		*(int*)e = (int)(data + *(int*)((byte*)c + 16));
+		return e;
+	}
+
+	internal unsafe static std.gu* awm(std.dz* c, std.gu* e)
+	{
+		sbyte* data = (sbyte*)c;
+		if ((uint)*(int*)((byte*)c + 20) >= 16u)
+		{
+			data = (sbyte*)*(int*)c;
+		}
+		*(int*)e = (int)data;
+		return e;
+	}
+
+	internal unsafe static std.dz* ccf(std.dz* c, std.dz* _Right)
+	{
+		if (c != _Right)
+		{
+			aku(c);
+			akx(c, _Right);
+		}
+		return c;
+	}
+
+	internal unsafe static void awo(std.gi* c, uint _Off)
+	{
+		if ((uint)*(int*)((byte*)c + 16) < _Off)
+		{
+			awv();
+		}
+	}
+
+	internal unsafe static char* awp(char* _First1, char* _First2, uint _Count)
+	{
+		// _Count is in characters, so the byte count is doubled; memmove allows the ranges to
+		// overlap.
+		memmove((void*)_First1, (void*)_First2, _Count << 1);
+		return _First1;
+	}
+
+	internal unsafe static std.gu* awq(std.gu* c, sbyte* _Ptr, std._Container_base0* _Container)
+	{
+		*(int*)c = (int)_Ptr;
+		return c;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool awr(std.ci* c, std.ci* _Right)
+	{
+		return *(int*)c == *(int*)_Right;
+	}
+
+	internal unsafe static std.ci* aws(std.ci* c, sbyte* _Parg, std._Container_base0* _Pstring)
+	{
+		*(int*)c = (int)_Parg;
+		return c;
+	}
+
+	internal unsafe static std.nn* cch(std.no* c)
+	{
+		return (std.nn*)c;
+	}
+
+	internal unsafe static void awt(std.dz* c, std.dz* _Right, std._Equal_allocators tag)
+	{
+		aku(c);
+		akx(c, _Right);
+	}
+
+	internal unsafe static void aww(std.ci* c, std.ci* _Right)
+	{
+	}
+
+	internal unsafe static void awx(sbyte** _First, sbyte** _Last)
+	{
+	}
+
+	internal unsafe static void awy(sbyte** _First, sbyte** _Last)
+	{
+	}
+
+	internal unsafe static int* awz(int* _Left, int* _Right)
+	{
+		int* result;
+		// When the values are equal, the left pointer is returned.
+		if (*_Right >= *_Left)
+		{
+			result = _Left;
+		}
+		else
+		{
+			result = _Right;
+		}
+		return result;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool axg(std.dz* _Str, std.ni* _Re, std.regex_constants.match_flag_type _Flgs)
+	{
+		uint capacity = (uint)*(int*)((byte*)_Str + 20);
+		sbyte* start = (sbyte*)_Str;
+		if (capacity >= 16u)
+		{
+			start = (sbyte*)*(int*)_Str;
+		}
+		uint size = (uint)*(int*)((byte*)_Str + 16);
+		sbyte* first = (sbyte*)_Str;
+		if (capacity >= 16u)
+		{
+			first = (sbyte*)*(int*)_Str;
+		}
+		// The regex search runs over the whole string from start to start + size, with match_any
+		// added to the caller's flags.
+		return baa(first, start + size, null, _Re, _Flgs | std.regex_constants.match_flag_type.match_any, true);
+	}
+
+	internal unsafe static std.nl* axm(std.nl* _Val)
+	{
+		return _Val;
+	}
+
+	internal unsafe static std.lq* axn(std.lq* _Val)
+	{
+		return _Val;
+	}
+
+	internal unsafe static CWorkshopItem** axo(CWorkshopItem** _Arg)
+	{
+		return _Arg;
+	}
+
+	internal unsafe static CWorkshopItem** axp(CWorkshopItem** _Arg)
+	{
+		return _Arg;
+	}
+
+	internal unsafe static CWorkshopItem** axq(CWorkshopItem** _Ptr)
+	{
+		return _Ptr;
+	}
+
+	internal unsafe static void axr(std.nn* allocator, CWorkshopItem** _Ptr, CWorkshopItem** c)
+	{
+		*(int*)_Ptr = *(int*)c;
+	}
+
+	internal unsafe static std.no* axt(std.no* c, std._Zero_then_variadic_args_t tag)
+	{
+		*(int*)c = 0;
+		*(int*)((byte*)c + 4) = 0;
+		*(int*)((byte*)c + 8) = 0;
+		return c;
+	}
+
+	internal unsafe static uint axu(sbyte* _First, uint _Count)
+	{
+		uint index = 0u;
+		uint hash = 2166136261u;
+		if (0u < _Count)
+		{
+			do
+			{
+				hash = unchecked((hash ^ (byte)_First[index]) * 16777619u);
+				index++;
+			}
+			while (index < _Count);
+		}
+		return hash;
+	}
+
+	internal unsafe static sbyte* axv(sbyte** _It)
+	{
+		return *_It;
+	}
+
+	internal unsafe static std.dz* axx(std.dz* _Val)
+	{
+		return _Val;
+	}
+
+	internal unsafe static std.ft* aya(std.ft* _Val)
+	{
+		return _Val;
+	}
+
+	internal unsafe static void ayb(CWorkshopItem** _First, CWorkshopItem** _Last, std.nn* _Al)
+	{
+	}
+
+	internal unsafe static void ayc(std.nn* _Left, std.nn* _Right)
+	{
+	}
+
+	internal unsafe static void ayd(std.lq* c, CWorkshopItem** _First, CWorkshopItem** _Last)
+	{
+		baj(c, _First, _Last, default(std.forward_iterator_tag));
+	}
+
+	internal unsafe static CWorkshopItem** aye(CWorkshopItem*** _It)
+	{
+		return *_It;
+	}
+
+	internal unsafe static void ayk(std.go* _Left, std.go* _Right)
+	{
+	}
+
+	internal unsafe static std.eu* aym(std.eu* _Val)
+	{
+		return _Val;
+	}
+
+	internal unsafe static std.ee* ayn(std.ee* _Val)
+	{
+		return _Val;
+	}
+
+	internal unsafe static sbyte* ayo(sbyte* _Ptr)
+	{
+		return _Ptr;
+	}
+
+	internal unsafe static std.dz* ayp(std.dz* _Val)
+	{
+		return _Val;
+	}
+
+	internal unsafe static void ayq(std.go* _Left, std.go* _Right)
+	{
+	}
+
+	internal unsafe static void ayr(std.nq* c)
+	{
+		std.nr* holder = (std.nr*)((byte*)c + 20);
+		azt((std.nt*)holder);
+	}
+
+	/// <summary>
+	/// Hands over ownership of the facet: the holder is cleared so that it does not release the
+	/// facet as well.
+	/// </summary>
+	internal unsafe static std._Facet_base* ays(std.hk* c)
+	{
+		int facet = *(int*)c;
+		*(int*)c = 0;
+		return (std._Facet_base*)facet;
+	}
+
+	internal unsafe static void ayv(std.nr* c)
+	{
+		azt((std.nt*)c);
+	}
+
+	internal unsafe static std.lr* ayw(std.lr* c)
+	{
+		*(int*)c = 0;
+		*(int*)((byte*)c + 4) = 0;
+		*(int*)((byte*)c + 8) = 0;
+		return c;
+	}
+
+	internal unsafe static uint ayz(std.lq* c, uint _Newsize)
+	{
+		uint capacity = (uint)(*(int*)((byte*)c + 8) - *(int*)c >> 2);
+		uint growth = capacity >> 1;
+		// Growth is 1.5 times the current capacity, capped at 1073741823 pointers, the most whose
+		// byte count fits in 32 bits. For example, capacity 10 becomes 15, unless _Newsize is
+		// larger.
+		if (capacity > 1073741823u - growth)
+		{
+			return 1073741823u;
+		}
+		uint newCapacity = growth + capacity;
+		uint result;
+		if (newCapacity >= _Newsize)
+		{
+			result = newCapacity;
+		}
+		else
+		{
+			result = _Newsize;
+		}
+		return result;
+	}
+
+	internal unsafe static void aza(std.lq* c, CWorkshopItem** _First, CWorkshopItem** _Last, CWorkshopItem** _Dest)
+	{
+		bal(_First, _Last, _Dest, (std.nn*)c);
+	}
+
+	internal unsafe static CWorkshopItem** azb(std.lq* c, CWorkshopItem** _First, CWorkshopItem** _Last, CWorkshopItem** _Dest)
+	{
+		return bal(_First, _Last, _Dest, (std.nn*)c);
+	}
+
+	internal unsafe static uint azc(std.lq* c)
+	{
+		return 1073741823u;
+	}
+
+	internal unsafe static CWorkshopItem** azd(std.nn* c, uint _Count)
+	{
+		// A count above the limit would overflow the 4-byte multiply, so ahu is called before any
+		// size is computed.
+		if (_Count > 1073741823u)
+		{
+			ahu();
+		}
+		uint byteCount = _Count * 4u;
+		void* result;
+		// Blocks of 4096 bytes or more go through anl, smaller ones through new, and a zero count
+		// returns null without allocating.
+		if (byteCount >= 4096u)
+		{
+			result = anl(byteCount);
+		}
+		else if (byteCount != 0u)
+		{
+			result = @new(byteCount);
+		}
+		else
+		{
+			result = null;
+		}
+		return (CWorkshopItem**)result;
+	}
+
+	internal unsafe static std.nn* aze(std.nn* c)
+	{
+		return c;
+	}
+
+	internal unsafe static std.gn* azh(std.gn* c)
+	{
+		return c;
+	}
+
+	internal unsafe static std.ci* awl(std.dz* c, std.ci* e)
+	{
+		sbyte* data = (sbyte*)c;
+		if ((uint)*(int*)((byte*)c + 20) >= 16u)
+		{
+			data = (sbyte*)*(int*)c;
+		}
+		*(int*)e = (int)(data + *(int*)((byte*)c + 16));
+		return e;
+	}
+
+	internal unsafe static std.ci* awm(std.dz* c, std.ci* e)
+	{
+		sbyte* data = (sbyte*)c;
+		if ((uint)*(int*)((byte*)c + 20) >= 16u)
+		{
+			data = (sbyte*)*(int*)c;
+		}
+		*(int*)e = (int)data;
+		return e;
+	}
+
+	internal unsafe static std.go* azi(std.go* c)
+	{
+		return c;
+	}
+
+	internal unsafe static int azj(sbyte* _First1, sbyte* _First2, uint _Count)
+	{
+		for (uint index = 0u; index < _Count; index++)
+		{
+			// Bytes are compared as unsigned, so 0x80 and above sort after ASCII.
+			byte left = unchecked((byte)_First1[index]);
+			byte right = unchecked((byte)_First2[index]);
+			if (left > right)
+			{
+				return 1;
+			}
+			if (left < right)
+			{
+				return -1;
+			}
+		}
+		return 0;
+	}
+
+	internal unsafe static std.hn* azk(std.hm* c)
+	{
+		return (std.hn*)c;
+	}
+
+	internal unsafe static void azm(std.ns* c)
+	{
+		azt((std.nt*)c);
+	}
+}
