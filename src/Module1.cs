@@ -50,7 +50,7 @@ internal partial class Module1
 					std.lq* items = (std.lq*)((byte*)aob() + 12);
 					for (uint index = 0u; index < (uint)(*(int*)((byte*)items + 4) - *(int*)items >> 2); index++)
 					{
-						CWorkshopItem* item = *(CWorkshopItem**)(*(int*)items + (int)(index * 4u));
+						CWorkshopItem* item = (CWorkshopItem*)*(int*)(*(int*)items + (int)(index * 4u));
 						// IDs are matched as decimal text, the same form as the manifest file
 						// names. If no item matches, the name stays empty and only the ID is
 						// listed.
