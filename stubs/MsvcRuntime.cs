@@ -189,9 +189,10 @@ internal partial class Module1
 		}
 		uint capacity = (uint)*(int*)((byte*)c + 20);
 		uint newCapacity = _Newsize | 15u;
-		if (capacity + (capacity >> 1) > newCapacity && capacity + (capacity >> 1) <= 2147483646u)
+		uint grown = capacity + (capacity >> 1);
+		if (grown > newCapacity && grown <= 2147483646u)
 		{
-			newCapacity = capacity + (capacity >> 1);
+			newCapacity = grown;
 		}
 		sbyte* buffer = (sbyte*)@new(newCapacity + 1u);
 		memmove(buffer, _Ptr, _Keep);
