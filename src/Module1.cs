@@ -22,8 +22,6 @@ internal partial class Module1
 				string uninstallPath = System.IO.Path.Combine("workshop_uninstall", itemId);
 				if (System.IO.File.Exists(uninstallPath))
 				{
-					// The reader is never disposed, so the manifest stays open until the reader is
-					// finalized.
 					System.IO.StreamReader streamReader = new System.IO.StreamReader(System.IO.File.OpenRead(uninstallPath));
 					while (!streamReader.EndOfStream)
 					{
@@ -36,6 +34,7 @@ internal partial class Module1
 							replacingItems.Add(itemId);
 						}
 					}
+					streamReader.Close();
 				}
 			}
 			if (replacingItems.Count != 0)

@@ -124,6 +124,7 @@ namespace WorkshopInstaller.Tests
             Assert.Equal("data/shared.cfg\r\nFile already added/replaced by\r\n1001 Rally Paint\r\n\r\n", text);
             Assert.False(File.Exists("workshop_uninstall/1002"));
             Assert.False(File.Exists("data/classic.paint"));
+            using (File.Open("workshop_uninstall/1001", FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
 
             Assert.NotNull(Click("1002", DialogResult.OK));
             Assert.Equal("1002:data/shared.cfg", File.ReadAllText("data/shared.cfg"));
