@@ -43,14 +43,18 @@ namespace WorkshopInstaller
         }
 
         /// <summary>
-        /// Removing the button by name is never undone. After SetMode(false), the shared instance
-        /// has no Cancel button even if SetMode(true) is called later.
+        /// False removes the Cancel button; true puts it back, so the shared instance can offer
+        /// Cancel again after a prompt without it.
         /// </summary>
         public void SetMode(bool com)
         {
             if (!com)
             {
                 GroupBottom.Controls.RemoveByKey("CancelButton");
+            }
+            else if (!GroupBottom.Controls.Contains(CancelButton))
+            {
+                GroupBottom.Controls.Add(CancelButton);
             }
         }
 
