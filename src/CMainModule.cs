@@ -29,7 +29,7 @@ internal partial class Module1
 	/// <summary>
 	/// The one item cache, made on the first call: every subscribed item from Steam.
 	/// </summary>
-	internal unsafe static CMainModule* aob()
+	internal unsafe static CMainModule* GetMainModule()
 	{
 		if (m_pMainModule == null)
 		{
@@ -63,12 +63,12 @@ internal partial class Module1
 		return m_pMainModule;
 	}
 
-	internal unsafe static ulong ajq(CWorkshopItem* item)
+	internal unsafe static ulong GetItemID(CWorkshopItem* item)
 	{
 		return *(ulong*)item;
 	}
 
-	internal unsafe static char* ajr(CWorkshopItem* item)
+	internal unsafe static char* GetItemTitle(CWorkshopItem* item)
 	{
 		return (char*)*(int*)((byte*)item + 8);
 	}
@@ -79,13 +79,13 @@ internal partial class Module1
 	internal unsafe static ArrayList getInstalledSubscribed(bool installed)
 	{
 		ArrayList ids = new ArrayList();
-		std.lq* items = (std.lq*)((byte*)aob() + 12);
+		std.lq* items = (std.lq*)((byte*)GetMainModule() + 12);
 		for (uint index = 0u; index < (uint)(*(int*)((byte*)items + 4) - *(int*)items >> 2); index++)
 		{
 			CWorkshopItem* item = (CWorkshopItem*)*(int*)(*(int*)items + (int)(index * 4u));
 			if ((*((byte*)item + 41) != 0) == installed)
 			{
-				ids.Add(Convert.ToString((long)ajq(item), 10));
+				ids.Add(Convert.ToString((long)GetItemID(item), 10));
 			}
 		}
 		return ids;
@@ -94,7 +94,7 @@ internal partial class Module1
 	/// <summary>
 	/// The item's uninstall manifest, workshop_uninstall/&lt;id&gt; under the game folder.
 	/// </summary>
-	internal unsafe static string asa(CMainModule* c, string uID)
+	internal unsafe static string GetUninstallPath(CMainModule* c, string uID)
 	{
 		return System.IO.Path.Combine("workshop_uninstall", uID);
 	}

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 internal partial class Module1
 {
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool arx(CMainModule* c, ArrayList modFiles)
+	internal unsafe static bool CheckConflicts(CMainModule* c, ArrayList modFiles)
 	{
 		// Only the subscribed items reported as installed are checked; the argument true is passed
 		// through unchanged.
@@ -44,20 +44,20 @@ internal partial class Module1
 				{
 					string itemName = "";
 					// The item list is read as a pointer vector at offset 12 of the object from
-					// aob(): begin at +0, end at +4, four bytes per pointer, so the count is (end
-					// - begin) >> 2. With begin 0x1000 and end 0x1010 there are 4 items.
-					std.lq* items = (std.lq*)((byte*)aob() + 12);
+					// GetMainModule(): begin at +0, end at +4, four bytes per pointer, so the count
+					// is (end - begin) >> 2. With begin 0x1000 and end 0x1010 there are 4 items.
+					std.lq* items = (std.lq*)((byte*)GetMainModule() + 12);
 					for (uint index = 0u; index < (uint)(*(int*)((byte*)items + 4) - *(int*)items >> 2); index++)
 					{
 						CWorkshopItem* item = (CWorkshopItem*)*(int*)(*(int*)items + (int)(index * 4u));
 						// IDs are matched as decimal text, the same form as the manifest file
 						// names. If no item matches, the name stays empty and only the ID is
 						// listed.
-						if (Convert.ToString((long)ajq(item), 10) == itemId)
+						if (Convert.ToString((long)GetItemID(item), 10) == itemId)
 						{
 							// When several items share the ID, the last one wins, because the loop
 							// does not stop at the first match.
-							itemName = ((ajr(item) != null) ? new string(ajr(item)) : "");
+							itemName = ((GetItemTitle(item) != null) ? new string(GetItemTitle(item)) : "");
 						}
 					}
 					text = text + itemId + " " + itemName + "\r\n";
@@ -142,35 +142,35 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static string asa(CMainModule* c, ulong uID)
+	internal unsafe static string GetUninstallPath(CMainModule* c, ulong uID)
 	{
 		string value = Convert.ToString((long)uID, 10);
-		return asa(c, value);
+		return GetUninstallPath(c, value);
 	}
 
-	internal unsafe static int asg(CMainModule* c)
+	internal unsafe static int GetItemTotal(CMainModule* c)
 	{
 		return *(int*)((byte*)c + 40);
 	}
 
-	internal unsafe static void ash(CMainModule* c, sbyte* text)
+	internal unsafe static void ShowError(CMainModule* c, sbyte* text)
 	{
 		// An error is fatal: the process exits with code 0 once the box is closed.
 		System.Windows.Forms.MessageBox.Show(new string(text), "Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
 		exit(0);
 	}
 
-	internal unsafe static void asi(CMainModule* c, sbyte* text)
+	internal unsafe static void ShowWarning(CMainModule* c, sbyte* text)
 	{
 		System.Windows.Forms.MessageBox.Show(new string(text), "Warning", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
 	}
 
-	internal unsafe static void asj(CMainModule* c, int value)
+	internal unsafe static void SetLoading(CMainModule* c, int value)
 	{
 		WorkshopInstaller.LoadingForm.GetInstance().SetLoading(value);
 	}
 
-	internal unsafe static void ask(CMainModule* c)
+	internal unsafe static void WaitForItemDetails(CMainModule* c)
 	{
 		// Blocks the calling thread and pumps Steam callbacks until the counter at +36 reaches the
 		// target at +40. If the target is never reached, the loop never ends.

@@ -20,7 +20,7 @@ namespace WorkshopInstaller.Tests
             string titles = "";
             for (int* item = (int*)items[0]; item < (int*)items[1]; item++)
             {
-                titles += Module1.ajq((global::CWorkshopItem*)*item) + "=" + new string(Module1.ajr((global::CWorkshopItem*)*item)) + ";";
+                titles += Module1.GetItemID((global::CWorkshopItem*)*item) + "=" + new string(Module1.GetItemTitle((global::CWorkshopItem*)*item)) + ";";
             }
             Assert.Equal("1001=Rally Paint;1002=Ülkü Sounds;1003=Tracks;", titles);
         }
@@ -52,7 +52,7 @@ namespace WorkshopInstaller.Tests
         {
             CMainModule* c = new Workshop().Item(1001, "A", "").Item(1002, "B", "").Item(1003, "C", "").Load();
             Directory.CreateDirectory("workshop_uninstall");
-            File.WriteAllText(Module1.asa(c, 1002ul), "");
+            File.WriteAllText(Module1.GetUninstallPath(c, 1002ul), "");
             GameManagerApi.Refresh(c);
 
             Assert.Equal(new object[] { "1002" }, Module1.getInstalledSubscribed(true).ToArray());

@@ -14,12 +14,12 @@ namespace WorkshopInstaller
 
         public ulong GetItemID()
         {
-            return Module1.ajq(item);
+            return Module1.GetItemID(item);
         }
 
         public string GetTitle()
         {
-            return (Module1.ajr(item) != null) ? new string(Module1.ajr(item)) : "";
+            return (Module1.GetItemTitle(item) != null) ? new string(Module1.GetItemTitle(item)) : "";
         }
 
         public string GetDescription()

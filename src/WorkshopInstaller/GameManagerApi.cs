@@ -11,7 +11,7 @@ namespace WorkshopInstaller
     {
         public static CMainModule* GetInstance()
         {
-            return Module1.aob();
+            return Module1.GetMainModule();
         }
 
         /// <summary>
@@ -23,7 +23,7 @@ namespace WorkshopInstaller
             for (int index = 0; index < (*(int*)((byte*)items + 4) - *(int*)items >> 2); index++)
             {
                 global::CWorkshopItem* item = (global::CWorkshopItem*)*(int*)(*(int*)items + index * 4);
-                Module1.SteamUGC_RequestUGCDetails(Module1.ajq(item), (title, description, authorId) => ItemDetailsReceived(c, item, title, description, authorId));
+                Module1.SteamUGC_RequestUGCDetails(Module1.GetItemID(item), (title, description, authorId) => ItemDetailsReceived(c, item, title, description, authorId));
             }
         }
 
@@ -32,12 +32,12 @@ namespace WorkshopInstaller
         /// </summary>
         public static void LoadItems(CMainModule* c)
         {
-            Module1.ask(c);
+            Module1.WaitForItemDetails(c);
         }
 
         public static int GetItemTotal(CMainModule* c)
         {
-            return Module1.asg(c);
+            return Module1.GetItemTotal(c);
         }
 
         /// <summary>
@@ -55,13 +55,13 @@ namespace WorkshopInstaller
                 uint time = 0u;
                 Module1.byz((void*)*(int*)((byte*)item + 44));
                 *(int*)((byte*)item + 44) = 0;
-                if (Module1.SteamUGC_GetItemInstallInfo(Module1.ajq(item), &size, folder, 4096u, &time))
+                if (Module1.SteamUGC_GetItemInstallInfo(Module1.GetItemID(item), &size, folder, 4096u, &time))
                 {
                     *(int*)((byte*)item + 44) = (int)Module1.CodePageToUnicode(65001, folder);
                 }
                 *(ulong*)((byte*)item + 24) = size;
                 *(uint*)((byte*)item + 32) = time;
-                *((byte*)item + 41) = (byte)(File.Exists(Module1.asa(c, Module1.ajq(item))) ? 1 : 0);
+                *((byte*)item + 41) = (byte)(File.Exists(Module1.GetUninstallPath(c, Module1.GetItemID(item))) ? 1 : 0);
             }
         }
 
@@ -79,7 +79,7 @@ namespace WorkshopInstaller
             *(int*)((byte*)c + 4) = (int)item;
             Module1.aty((std.lq*)((byte*)c + 24), &item);
             int received = ++*(int*)((byte*)c + 36);
-            Module1.asj(c, received * 100 / Module1.asg(c));
+            Module1.SetLoading(c, received * 100 / Module1.GetItemTotal(c));
         }
 
         public void LoadDB()

@@ -95,7 +95,7 @@ namespace WorkshopInstaller
             {
                 return;
             }
-            string manifest = Module1.asa(GameManagerApi.GetInstance(), item.GetItemID());
+            string manifest = Module1.GetUninstallPath(GameManagerApi.GetInstance(), item.GetItemID());
             if (item.IsInstalled())
             {
                 foreach (string file in File.ReadAllLines(manifest))
@@ -123,8 +123,8 @@ namespace WorkshopInstaller
 
         /// <summary>
         /// Copies the item's files to the same paths under the game folder (the current folder)
-        /// and lists them in its manifest, once arx has found no clash or the user has accepted
-        /// it.
+        /// and lists them in its manifest, once CheckConflicts has found no clash or the user has
+        /// accepted it.
         /// </summary>
         private unsafe void Install(CWorkshopItem item, string manifest)
         {
@@ -133,7 +133,7 @@ namespace WorkshopInstaller
             {
                 fixed (byte* text = Encoding.ASCII.GetBytes("This workshop item has not been downloaded by Steam yet.\0"))
                 {
-                    Module1.asi(GameManagerApi.GetInstance(), (sbyte*)text);
+                    Module1.ShowWarning(GameManagerApi.GetInstance(), (sbyte*)text);
                 }
                 return;
             }
@@ -142,7 +142,7 @@ namespace WorkshopInstaller
             {
                 files.Add(path.Substring(folder.Length).TrimStart(Path.DirectorySeparatorChar));
             }
-            if (!Module1.arx(GameManagerApi.GetInstance(), files))
+            if (!Module1.CheckConflicts(GameManagerApi.GetInstance(), files))
             {
                 return;
             }

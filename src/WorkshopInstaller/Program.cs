@@ -20,7 +20,7 @@ namespace WorkshopInstaller
             {
                 fixed (byte* text = Encoding.ASCII.GetBytes("Steam is not running. Start Steam and try again.\0"))
                 {
-                    Module1.ash(null, (sbyte*)text);
+                    Module1.ShowError(null, (sbyte*)text);
                 }
             }
             GameManagerApi.GetInstance();
