@@ -37,8 +37,8 @@ internal partial class Module1
 			*(int*)c = 0;
 			*(int*)((byte*)c + 4) = 0;
 			*(byte*)((byte*)c + 8) = 0;
-			auc((std.lq*)((byte*)c + 12));
-			auc((std.lq*)((byte*)c + 24));
+			auc((std.vector*)((byte*)c + 12));
+			auc((std.vector*)((byte*)c + 24));
 			*(int*)((byte*)c + 36) = 0;
 			ulong[] ids = new ulong[SteamUGC_GetNumSubscribedItems()];
 			uint count;
@@ -55,7 +55,7 @@ internal partial class Module1
 				}
 				*(ulong*)item = ids[index];
 				*(byte*)((byte*)item + 40) = 1;
-				aty((std.lq*)((byte*)c + 12), &item);
+				aty((std.vector*)((byte*)c + 12), &item);
 			}
 			*(int*)((byte*)c + 40) = (int)count;
 			m_pMainModule = c;
@@ -79,7 +79,7 @@ internal partial class Module1
 	internal unsafe static ArrayList getInstalledSubscribed(bool installed)
 	{
 		ArrayList ids = new ArrayList();
-		std.lq* items = (std.lq*)((byte*)GetMainModule() + 12);
+		std.vector* items = (std.vector*)((byte*)GetMainModule() + 12);
 		for (uint index = 0u; index < (uint)(*(int*)((byte*)items + 4) - *(int*)items >> 2); index++)
 		{
 			CWorkshopItem* item = (CWorkshopItem*)*(int*)(*(int*)items + (int)(index * 4u));

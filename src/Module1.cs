@@ -46,7 +46,7 @@ internal partial class Module1
 					// The item list is read as a pointer vector at offset 12 of the object from
 					// GetMainModule(): begin at +0, end at +4, four bytes per pointer, so the count
 					// is (end - begin) >> 2. With begin 0x1000 and end 0x1010 there are 4 items.
-					std.lq* items = (std.lq*)((byte*)GetMainModule() + 12);
+					std.vector* items = (std.vector*)((byte*)GetMainModule() + 12);
 					for (uint index = 0u; index < (uint)(*(int*)((byte*)items + 4) - *(int*)items >> 2); index++)
 					{
 						CWorkshopItem* item = (CWorkshopItem*)*(int*)(*(int*)items + (int)(index * 4u));
@@ -180,61 +180,61 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static int asn(std.nj* c)
+	internal unsafe static int asn(std.codecvt_utf8* c)
 	{
 		return 0;
 	}
 
-	internal unsafe static int aso(std.nj* c)
+	internal unsafe static int aso(std.codecvt_utf8* c)
 	{
 		return 6;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool asp(std.nj* c)
+	internal unsafe static bool asp(std.codecvt_utf8* c)
 	{
 		return false;
 	}
 
-	internal unsafe static int asq(std.nj* c, _Mbstatet* _State, sbyte* _First1, sbyte* _Last1, uint _Count)
+	internal unsafe static int asq(std.codecvt_utf8* c, _Mbstatet* _State, sbyte* _First1, sbyte* _Last1, uint _Count)
 	{
 		return axf(c, _State, _First1, _Last1, _Count);
 	}
 
-	internal unsafe static int asr(std.nj* c, _Mbstatet* _State, sbyte* _First2, sbyte* _Last2, sbyte** _Mid2)
+	internal unsafe static int asr(std.codecvt_utf8* c, _Mbstatet* _State, sbyte* _First2, sbyte* _Last2, sbyte** _Mid2)
 	{
 		*_Mid2 = _First2;
 		return 3;
 	}
 
-	internal unsafe static std.gj* asy(std.gj* c, long _Off)
+	internal unsafe static std.fpos* asy(std.fpos* c, long _Off)
 	{
 		*(long*)c = *(long*)c - _Off;
 		return c;
 	}
 
-	internal unsafe static long asz(std.gj* c, std.gj* _Right)
+	internal unsafe static long asz(std.fpos* c, std.fpos* _Right)
 	{
 		// Takes the difference of two positions, each stored as an offset at +0 plus a base at +8.
 		// ata gives the same sum for one position.
 		return *(long*)((byte*)c + 8) - *(long*)((byte*)_Right + 8) - *(long*)_Right + *(long*)c;
 	}
 
-	internal unsafe static long ata(std.gj* c)
+	internal unsafe static long ata(std.fpos* c)
 	{
 		return *(long*)((byte*)c + 8) + *(long*)c;
 	}
 
-	internal unsafe static void atc(std.nl* c, std.locale* _Loc)
+	internal unsafe static void atc(std.filebuf* c, std.locale* _Loc)
 	{
-		std.ft* converter = axl(_Loc);
+		std.codecvt* converter = axl(_Loc);
 		if (bzi((std.codecvt_base*)converter))
 		{
 			*(int*)((byte*)c + 56) = 0;
 			return;
 		}
 		*(int*)((byte*)c + 56) = (int)converter;
-		car((std.fs*)c);
+		car((std.streambuf*)c);
 	}
 
 	/// <summary>
@@ -242,7 +242,7 @@ internal partial class Module1
 	/// buffering (0). The stream is reinitialized only if setvbuf succeeds, otherwise the result is
 	/// null.
 	/// </summary>
-	internal unsafe static std.fs* ate(std.nl* c, sbyte* _Buffer, long _Count)
+	internal unsafe static std.streambuf* ate(std.filebuf* c, sbyte* _Buffer, long _Count)
 	{
 		int mode;
 		if (_Buffer == null && _Count == 0L)
@@ -256,22 +256,22 @@ internal partial class Module1
 		uint file = (uint)*(int*)((byte*)c + 76);
 		if (file != 0u && setvbuf((_iobuf*)file, _Buffer, mode, (uint)_Count) == 0)
 		{
-			avd(c, *(int*)((byte*)c + 76), std.nl._Initfl._Openfl);
-			return (std.fs*)c;
+			avd(c, *(int*)((byte*)c + 76), std.filebuf._Initfl._Openfl);
+			return (std.streambuf*)c;
 		}
 		return null;
 	}
 
-	internal unsafe static int atl(std.nl* c, int _Meta)
+	internal unsafe static int atl(std.filebuf* c, int _Meta)
 	{
-		sbyte* next = can((std.fs*)c);
+		sbyte* next = can((std.streambuf*)c);
 		// The first choice is to step back inside the current get buffer. This works when the
 		// previous byte matches _Meta, or when _Meta is -1, which means any byte.
-		if (next != null && (uint)cao((std.fs*)c) < (uint)next)
+		if (next != null && (uint)cao((std.streambuf*)c) < (uint)next)
 		{
 			if (-1 == _Meta || (byte)next[-1] == _Meta)
 			{
-				cai((std.fs*)c);
+				cai((std.streambuf*)c);
 				return ((_Meta == -1) ? 0 : _Meta);
 			}
 		}
@@ -290,7 +290,7 @@ internal partial class Module1
 			// Otherwise the byte goes into the single-byte putback slot at +60, which can hold
 			// only one byte. A second putback while the slot is in use fails with -1.
 			sbyte* putback = (sbyte*)((byte*)c + 60);
-			if (can((std.fs*)c) != putback)
+			if (can((std.streambuf*)c) != putback)
 			{
 				*putback = unchecked((sbyte)_Meta);
 				auz(c);
@@ -306,7 +306,7 @@ internal partial class Module1
 		return unchecked((sbyte)(*_Meta));
 	}
 
-	internal unsafe static void ato(std.nl* c)
+	internal unsafe static void ato(std.filebuf* c)
 	{
 		uint file = (uint)*(int*)((byte*)c + 76);
 		if (file != 0u)
@@ -315,7 +315,7 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static void atp(std.nl* c)
+	internal unsafe static void atp(std.filebuf* c)
 	{
 		uint file = (uint)*(int*)((byte*)c + 76);
 		if (file != 0u)
@@ -325,7 +325,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool ats(std.nh* c)
+	internal unsafe static bool ats(std.ifstream* c)
 	{
 		return *(int*)((byte*)c + 92) != 0;
 	}
@@ -335,12 +335,12 @@ internal partial class Module1
 		return 9784;
 	}
 
-	internal unsafe static void atw(std.lq* c)
+	internal unsafe static void atw(std.vector* c)
 	{
 		*(int*)((byte*)c + 4) = *(int*)c;
 	}
 
-	internal unsafe static std.lq* atx(std.lq* c, std.lq* _Right)
+	internal unsafe static std.vector* atx(std.vector* c, std.vector* _Right)
 	{
 		if (c != _Right)
 		{
@@ -349,17 +349,17 @@ internal partial class Module1
 		return c;
 	}
 
-	internal unsafe static void aty(std.lq* c, CWorkshopItem** _Val)
+	internal unsafe static void aty(std.vector* c, CWorkshopItem** _Val)
 	{
 		atz(c, _Val);
 	}
 
-	internal unsafe static void aub(std.lq* c)
+	internal unsafe static void aub(std.vector* c)
 	{
 		avm(c);
 	}
 
-	internal unsafe static std.lq* auc(std.lq* c)
+	internal unsafe static std.vector* auc(std.vector* c)
 	{
 		*(int*)c = 0;
 		*(int*)((byte*)c + 4) = 0;
@@ -367,7 +367,7 @@ internal partial class Module1
 		return c;
 	}
 
-	internal unsafe static int aud(std.eu* c, sbyte* _First, sbyte* _Last)
+	internal unsafe static int aud(std.collate* c, sbyte* _First, sbyte* _Last)
 	{
 		uint index = 0u;
 		uint hash = 2166136261u;
@@ -386,7 +386,7 @@ internal partial class Module1
 		return unchecked((int)hash);
 	}
 
-	internal unsafe static int auf(std.eu* c, sbyte* _First1, sbyte* _Last1, sbyte* _First2, sbyte* _Last2)
+	internal unsafe static int auf(std.collate* c, sbyte* _First1, sbyte* _Last1, sbyte* _First2, sbyte* _Last2)
 	{
 		int comparison = _Strcoll(_First1, _Last1, _First2, _Last2, (_Collvec*)((byte*)c + 8));
 		int result;
@@ -407,17 +407,17 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool auh(std.eh* c)
+	internal unsafe static bool auh(std.wstring* c)
 	{
 		return *(int*)((byte*)c + 16) == 0;
 	}
 
-	internal unsafe static uint aui(std.eh* c)
+	internal unsafe static uint aui(std.wstring* c)
 	{
 		return (uint)*(int*)((byte*)c + 16);
 	}
 
-	internal unsafe static char* auj(std.eh* c)
+	internal unsafe static char* auj(std.wstring* c)
 	{
 		char* data = (char*)c;
 		// Small-string layout for wide strings: a capacity of 8 or more at +20 means the data is
@@ -430,7 +430,7 @@ internal partial class Module1
 		return data;
 	}
 
-	internal unsafe static char* auk(std.eh* c, uint _Off)
+	internal unsafe static char* auk(std.wstring* c, uint _Off)
 	{
 		char* data = (char*)c;
 		if ((uint)*(int*)((byte*)c + 20) >= 8u)
@@ -440,7 +440,7 @@ internal partial class Module1
 		return data + _Off;
 	}
 
-	internal unsafe static void aul(std.dz* c, uint _Newsize, sbyte _Ch)
+	internal unsafe static void aul(std.@string* c, uint _Newsize, sbyte _Ch)
 	{
 		uint size = (uint)*(int*)((byte*)c + 16);
 		if (_Newsize <= size)
@@ -460,7 +460,7 @@ internal partial class Module1
 		aog(c, _Newsize - size, _Ch);
 	}
 
-	internal unsafe static std.dz* aum(std.dz* c, sbyte* _Ptr)
+	internal unsafe static std.@string* aum(std.@string* c, sbyte* _Ptr)
 	{
 		sbyte* end = _Ptr;
 		if (*_Ptr != 0)
@@ -475,7 +475,7 @@ internal partial class Module1
 		return avy(c, _Ptr, (uint)length);
 	}
 
-	internal unsafe static std.dz* aum(std.dz* c, std.dz* _Right)
+	internal unsafe static std.@string* aum(std.@string* c, std.@string* _Right)
 	{
 		if (c != _Right)
 		{
@@ -494,34 +494,34 @@ internal partial class Module1
 		apb((std.locale*)((byte*)c + 8));
 	}
 
-	internal unsafe static void auu(std.nm* c)
+	internal unsafe static void auu(std.regex_traits* c)
 	{
 		apb((std.locale*)((byte*)c + 8));
 	}
 
-	internal unsafe static void auz(std.nl* c)
+	internal unsafe static void auz(std.filebuf* c)
 	{
 		sbyte* putback = (sbyte*)((byte*)c + 60);
-		if (cao((std.fs*)c) != putback)
+		if (cao((std.streambuf*)c) != putback)
 		{
-			*(int*)((byte*)c + 80) = (int)cao((std.fs*)c);
-			*(int*)((byte*)c + 84) = (int)cal((std.fs*)c);
+			*(int*)((byte*)c + 80) = (int)cao((std.streambuf*)c);
+			*(int*)((byte*)c + 84) = (int)cal((std.streambuf*)c);
 		}
 		// While the putback byte is active, the saved next and end pointers at +80 and +84 let ava
 		// restore the original buffer afterwards.
-		cas((std.fs*)c, putback, putback, (sbyte*)((byte*)c + 61));
+		cas((std.streambuf*)c, putback, putback, (sbyte*)((byte*)c + 61));
 	}
 
-	internal unsafe static void ava(std.nl* c)
+	internal unsafe static void ava(std.filebuf* c)
 	{
-		if (cao((std.fs*)c) == (sbyte*)((byte*)c + 60))
+		if (cao((std.streambuf*)c) == (sbyte*)((byte*)c + 60))
 		{
 			sbyte* savedBack = (sbyte*)*(int*)((byte*)c + 80);
-			cas((std.fs*)c, savedBack, savedBack, (sbyte*)*(int*)((byte*)c + 84));
+			cas((std.streambuf*)c, savedBack, savedBack, (sbyte*)*(int*)((byte*)c + 84));
 		}
 	}
 
-	internal unsafe static void avb(std.nl* c, std.ft* _Newcvt)
+	internal unsafe static void avb(std.filebuf* c, std.codecvt* _Newcvt)
 	{
 		if (bzi((std.codecvt_base*)_Newcvt))
 		{
@@ -529,11 +529,11 @@ internal partial class Module1
 			return;
 		}
 		*(int*)((byte*)c + 56) = (int)_Newcvt;
-		car((std.fs*)c);
+		car((std.streambuf*)c);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool avg(std.nl* c)
+	internal unsafe static bool avg(std.filebuf* c)
 	{
 		return *(int*)((byte*)c + 76) != 0;
 	}
@@ -552,25 +552,25 @@ internal partial class Module1
 		return (uint)(int)(end - _Str);
 	}
 
-	internal unsafe static std.nn* avk(std.lq* c)
+	internal unsafe static std.allocator* avk(std.vector* c)
 	{
-		return (std.nn*)c;
+		return (std.allocator*)c;
 	}
 
-	internal unsafe static void avl(std.lq* c, CWorkshopItem** _First, CWorkshopItem** _Last)
-	{
-	}
-
-	internal unsafe static void avn(std.lq* c, CWorkshopItem** _First, CWorkshopItem** _Last)
+	internal unsafe static void avl(std.vector* c, CWorkshopItem** _First, CWorkshopItem** _Last)
 	{
 	}
 
-	internal unsafe static void avo(std.lq* c, std.lq* _Right, std.db tag)
+	internal unsafe static void avn(std.vector* c, CWorkshopItem** _First, CWorkshopItem** _Last)
+	{
+	}
+
+	internal unsafe static void avo(std.vector* c, std.vector* _Right, std.db tag)
 	{
 		baj(c, (CWorkshopItem**)*(int*)_Right, (CWorkshopItem**)*(int*)((byte*)_Right + 4), default(std.forward_iterator_tag));
 	}
 
-	internal unsafe static char* cbz(std.gh* c)
+	internal unsafe static char* cbz(std.wstring_val* c)
 	{
 		char* data = (char*)c;
 		if ((uint)*(int*)((byte*)c + 20) >= 8u)
@@ -580,7 +580,7 @@ internal partial class Module1
 		return data;
 	}
 
-	internal unsafe static void avr(std.dz* c, uint _Newsize)
+	internal unsafe static void avr(std.@string* c, uint _Newsize)
 	{
 		*(int*)((byte*)c + 16) = (int)_Newsize;
 		sbyte* data = (sbyte*)c;
@@ -591,12 +591,12 @@ internal partial class Module1
 		data[_Newsize] = 0;
 	}
 
-	internal unsafe static uint avs(std.dz* c)
+	internal unsafe static uint avs(std.@string* c)
 	{
 		return (uint)*(int*)((byte*)c + 16);
 	}
 
-	internal unsafe static sbyte* avt(std.dz* c)
+	internal unsafe static sbyte* avt(std.@string* c)
 	{
 		sbyte* data = (sbyte*)c;
 		if ((uint)*(int*)((byte*)c + 20) >= 16u)
@@ -606,7 +606,7 @@ internal partial class Module1
 		return data;
 	}
 
-	internal unsafe static sbyte* avu(std.dz* c)
+	internal unsafe static sbyte* avu(std.@string* c)
 	{
 		sbyte* data = (sbyte*)c;
 		if ((uint)*(int*)((byte*)c + 20) >= 16u)
@@ -616,7 +616,7 @@ internal partial class Module1
 		return data;
 	}
 
-	internal unsafe static std.dz* avx(std.dz* c, uint _Off, uint _Count)
+	internal unsafe static std.@string* avx(std.@string* c, uint _Off, uint _Count)
 	{
 		if ((uint)*(int*)((byte*)c + 16) < _Off)
 		{
@@ -625,7 +625,7 @@ internal partial class Module1
 		return awn(c, _Off, _Count);
 	}
 
-	internal unsafe static std.dz* avy(std.dz* c, sbyte* _Ptr)
+	internal unsafe static std.@string* avy(std.@string* c, sbyte* _Ptr)
 	{
 		sbyte* end = _Ptr;
 		if (*_Ptr != 0)
@@ -640,7 +640,7 @@ internal partial class Module1
 		return avy(c, _Ptr, (uint)length);
 	}
 
-	internal unsafe static void awc(std.dz* c, std.dz* _Right, std.db tag)
+	internal unsafe static void awc(std.@string* c, std.@string* _Right, std.db tag)
 	{
 		sbyte* data = (sbyte*)_Right;
 		if ((uint)*(int*)((byte*)_Right + 20) >= 16u)
@@ -682,29 +682,29 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool awh(std.ci* c, std.ci* _Right)
+	internal unsafe static bool awh(std.string_const_iterator* c, std.string_const_iterator* _Right)
 	{
 		return *(int*)c != *(int*)_Right;
 	}
 
-	internal unsafe static void awi(std.nm* c)
+	internal unsafe static void awi(std.regex_traits* c)
 	{
 		std.locale* locale = (std.locale*)((byte*)c + 8);
 		*(int*)c = (int)ayl(locale);
 		*(int*)((byte*)c + 4) = (int)axa(locale);
 	}
 
-	internal unsafe static std.nn* awj(std.no* c)
+	internal unsafe static std.allocator* awj(std.compressed_pair* c)
 	{
-		return (std.nn*)c;
+		return (std.allocator*)c;
 	}
 
-	internal unsafe static std.nn* ccg(std.lq* c)
+	internal unsafe static std.allocator* ccg(std.vector* c)
 	{
-		return (std.nn*)c;
+		return (std.allocator*)c;
 	}
 
-	internal unsafe static std.gu* awl(std.dz* c, std.gu* e)
+	internal unsafe static std.string_iterator* awl(std.@string* c, std.string_iterator* e)
 	{
 		sbyte* data = (sbyte*)c;
 		if ((uint)*(int*)((byte*)c + 20) >= 16u)
@@ -715,7 +715,7 @@ internal partial class Module1
 		return e;
 	}
 
-	internal unsafe static std.gu* awm(std.dz* c, std.gu* e)
+	internal unsafe static std.string_iterator* awm(std.@string* c, std.string_iterator* e)
 	{
 		sbyte* data = (sbyte*)c;
 		if ((uint)*(int*)((byte*)c + 20) >= 16u)
@@ -726,7 +726,7 @@ internal partial class Module1
 		return e;
 	}
 
-	internal unsafe static std.dz* ccf(std.dz* c, std.dz* _Right)
+	internal unsafe static std.@string* ccf(std.@string* c, std.@string* _Right)
 	{
 		if (c != _Right)
 		{
@@ -736,7 +736,7 @@ internal partial class Module1
 		return c;
 	}
 
-	internal unsafe static void awo(std.gi* c, uint _Off)
+	internal unsafe static void awo(std.string_val* c, uint _Off)
 	{
 		if ((uint)*(int*)((byte*)c + 16) < _Off)
 		{
@@ -752,36 +752,36 @@ internal partial class Module1
 		return _First1;
 	}
 
-	internal unsafe static std.gu* awq(std.gu* c, sbyte* _Ptr, std._Container_base0* _Container)
+	internal unsafe static std.string_iterator* awq(std.string_iterator* c, sbyte* _Ptr, std._Container_base0* _Container)
 	{
 		*(int*)c = (int)_Ptr;
 		return c;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool awr(std.ci* c, std.ci* _Right)
+	internal unsafe static bool awr(std.string_const_iterator* c, std.string_const_iterator* _Right)
 	{
 		return *(int*)c == *(int*)_Right;
 	}
 
-	internal unsafe static std.ci* aws(std.ci* c, sbyte* _Parg, std._Container_base0* _Pstring)
+	internal unsafe static std.string_const_iterator* aws(std.string_const_iterator* c, sbyte* _Parg, std._Container_base0* _Pstring)
 	{
 		*(int*)c = (int)_Parg;
 		return c;
 	}
 
-	internal unsafe static std.nn* cch(std.no* c)
+	internal unsafe static std.allocator* cch(std.compressed_pair* c)
 	{
-		return (std.nn*)c;
+		return (std.allocator*)c;
 	}
 
-	internal unsafe static void awt(std.dz* c, std.dz* _Right, std._Equal_allocators tag)
+	internal unsafe static void awt(std.@string* c, std.@string* _Right, std._Equal_allocators tag)
 	{
 		aku(c);
 		akx(c, _Right);
 	}
 
-	internal unsafe static void aww(std.ci* c, std.ci* _Right)
+	internal unsafe static void aww(std.string_const_iterator* c, std.string_const_iterator* _Right)
 	{
 	}
 
@@ -809,7 +809,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool axg(std.dz* _Str, std.ni* _Re, std.regex_constants.match_flag_type _Flgs)
+	internal unsafe static bool axg(std.@string* _Str, std.regex* _Re, std.regex_constants.match_flag_type _Flgs)
 	{
 		uint capacity = (uint)*(int*)((byte*)_Str + 20);
 		sbyte* start = (sbyte*)_Str;
@@ -828,12 +828,12 @@ internal partial class Module1
 		return baa(first, start + size, null, _Re, _Flgs | std.regex_constants.match_flag_type.match_any, true);
 	}
 
-	internal unsafe static std.nl* axm(std.nl* _Val)
+	internal unsafe static std.filebuf* axm(std.filebuf* _Val)
 	{
 		return _Val;
 	}
 
-	internal unsafe static std.lq* axn(std.lq* _Val)
+	internal unsafe static std.vector* axn(std.vector* _Val)
 	{
 		return _Val;
 	}
@@ -853,12 +853,12 @@ internal partial class Module1
 		return _Ptr;
 	}
 
-	internal unsafe static void axr(std.nn* allocator, CWorkshopItem** _Ptr, CWorkshopItem** c)
+	internal unsafe static void axr(std.allocator* allocator, CWorkshopItem** _Ptr, CWorkshopItem** c)
 	{
 		*(int*)_Ptr = *(int*)c;
 	}
 
-	internal unsafe static std.no* axt(std.no* c, std._Zero_then_variadic_args_t tag)
+	internal unsafe static std.compressed_pair* axt(std.compressed_pair* c, std._Zero_then_variadic_args_t tag)
 	{
 		*(int*)c = 0;
 		*(int*)((byte*)c + 4) = 0;
@@ -887,25 +887,25 @@ internal partial class Module1
 		return *_It;
 	}
 
-	internal unsafe static std.dz* axx(std.dz* _Val)
+	internal unsafe static std.@string* axx(std.@string* _Val)
 	{
 		return _Val;
 	}
 
-	internal unsafe static std.ft* aya(std.ft* _Val)
+	internal unsafe static std.codecvt* aya(std.codecvt* _Val)
 	{
 		return _Val;
 	}
 
-	internal unsafe static void ayb(CWorkshopItem** _First, CWorkshopItem** _Last, std.nn* _Al)
+	internal unsafe static void ayb(CWorkshopItem** _First, CWorkshopItem** _Last, std.allocator* _Al)
 	{
 	}
 
-	internal unsafe static void ayc(std.nn* _Left, std.nn* _Right)
+	internal unsafe static void ayc(std.allocator* _Left, std.allocator* _Right)
 	{
 	}
 
-	internal unsafe static void ayd(std.lq* c, CWorkshopItem** _First, CWorkshopItem** _Last)
+	internal unsafe static void ayd(std.vector* c, CWorkshopItem** _First, CWorkshopItem** _Last)
 	{
 		baj(c, _First, _Last, default(std.forward_iterator_tag));
 	}
@@ -919,7 +919,7 @@ internal partial class Module1
 	{
 	}
 
-	internal unsafe static std.eu* aym(std.eu* _Val)
+	internal unsafe static std.collate* aym(std.collate* _Val)
 	{
 		return _Val;
 	}
@@ -934,7 +934,7 @@ internal partial class Module1
 		return _Ptr;
 	}
 
-	internal unsafe static std.dz* ayp(std.dz* _Val)
+	internal unsafe static std.@string* ayp(std.@string* _Val)
 	{
 		return _Val;
 	}
@@ -965,7 +965,7 @@ internal partial class Module1
 		azt((std.nt*)c);
 	}
 
-	internal unsafe static std.lr* ayw(std.lr* c)
+	internal unsafe static std.vector_val* ayw(std.vector_val* c)
 	{
 		*(int*)c = 0;
 		*(int*)((byte*)c + 4) = 0;
@@ -973,7 +973,7 @@ internal partial class Module1
 		return c;
 	}
 
-	internal unsafe static uint ayz(std.lq* c, uint _Newsize)
+	internal unsafe static uint ayz(std.vector* c, uint _Newsize)
 	{
 		uint capacity = (uint)(*(int*)((byte*)c + 8) - *(int*)c >> 2);
 		uint growth = capacity >> 1;
@@ -997,22 +997,22 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static void aza(std.lq* c, CWorkshopItem** _First, CWorkshopItem** _Last, CWorkshopItem** _Dest)
+	internal unsafe static void aza(std.vector* c, CWorkshopItem** _First, CWorkshopItem** _Last, CWorkshopItem** _Dest)
 	{
-		bal(_First, _Last, _Dest, (std.nn*)c);
+		bal(_First, _Last, _Dest, (std.allocator*)c);
 	}
 
-	internal unsafe static CWorkshopItem** azb(std.lq* c, CWorkshopItem** _First, CWorkshopItem** _Last, CWorkshopItem** _Dest)
+	internal unsafe static CWorkshopItem** azb(std.vector* c, CWorkshopItem** _First, CWorkshopItem** _Last, CWorkshopItem** _Dest)
 	{
-		return bal(_First, _Last, _Dest, (std.nn*)c);
+		return bal(_First, _Last, _Dest, (std.allocator*)c);
 	}
 
-	internal unsafe static uint azc(std.lq* c)
+	internal unsafe static uint azc(std.vector* c)
 	{
 		return 1073741823u;
 	}
 
-	internal unsafe static CWorkshopItem** azd(std.nn* c, uint _Count)
+	internal unsafe static CWorkshopItem** azd(std.allocator* c, uint _Count)
 	{
 		// A count above the limit would overflow the 4-byte multiply, so ahu is called before any
 		// size is computed.
@@ -1039,7 +1039,7 @@ internal partial class Module1
 		return (CWorkshopItem**)result;
 	}
 
-	internal unsafe static std.nn* aze(std.nn* c)
+	internal unsafe static std.allocator* aze(std.allocator* c)
 	{
 		return c;
 	}
@@ -1049,7 +1049,7 @@ internal partial class Module1
 		return c;
 	}
 
-	internal unsafe static std.ci* awl(std.dz* c, std.ci* e)
+	internal unsafe static std.string_const_iterator* awl(std.@string* c, std.string_const_iterator* e)
 	{
 		sbyte* data = (sbyte*)c;
 		if ((uint)*(int*)((byte*)c + 20) >= 16u)
@@ -1060,7 +1060,7 @@ internal partial class Module1
 		return e;
 	}
 
-	internal unsafe static std.ci* awm(std.dz* c, std.ci* e)
+	internal unsafe static std.string_const_iterator* awm(std.@string* c, std.string_const_iterator* e)
 	{
 		sbyte* data = (sbyte*)c;
 		if ((uint)*(int*)((byte*)c + 20) >= 16u)

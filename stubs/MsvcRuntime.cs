@@ -129,7 +129,7 @@ internal partial class Module1
 		throw new ArgumentOutOfRangeException("_Off", "invalid string position");
 	}
 
-	internal unsafe static void atz(std.lq* c, CWorkshopItem** _Val)
+	internal unsafe static void atz(std.vector* c, CWorkshopItem** _Val)
 	{
 		int value = *(int*)_Val;
 		int end = *(int*)((byte*)c + 4);
@@ -141,8 +141,8 @@ internal partial class Module1
 				ahu();
 			}
 			uint capacity = ayz(c, size + 1u);
-			CWorkshopItem** buffer = azd((std.nn*)c, capacity);
-			end = (int)bal((CWorkshopItem**)*(int*)c, (CWorkshopItem**)end, buffer, (std.nn*)c);
+			CWorkshopItem** buffer = azd((std.allocator*)c, capacity);
+			end = (int)bal((CWorkshopItem**)*(int*)c, (CWorkshopItem**)end, buffer, (std.allocator*)c);
 			byz((void*)*(int*)c);
 			*(int*)c = (int)buffer;
 			*(int*)((byte*)c + 8) = (int)buffer + (int)(capacity * 4u);
@@ -151,26 +151,26 @@ internal partial class Module1
 		*(int*)((byte*)c + 4) = end + 4;
 	}
 
-	internal unsafe static void avm(std.lq* c)
+	internal unsafe static void avm(std.vector* c)
 	{
 		byz((void*)*(int*)c);
 		auc(c);
 	}
 
-	internal unsafe static void baj(std.lq* c, CWorkshopItem** _First, CWorkshopItem** _Last, std.forward_iterator_tag tag)
+	internal unsafe static void baj(std.vector* c, CWorkshopItem** _First, CWorkshopItem** _Last, std.forward_iterator_tag tag)
 	{
 		uint count = (uint)((byte*)_Last - (byte*)_First >> 2);
 		if (count > (uint)(*(int*)((byte*)c + 8) - *(int*)c >> 2))
 		{
 			avm(c);
-			CWorkshopItem** buffer = azd((std.nn*)c, count);
+			CWorkshopItem** buffer = azd((std.allocator*)c, count);
 			*(int*)c = (int)buffer;
 			*(int*)((byte*)c + 8) = (int)buffer + (int)(count * 4u);
 		}
-		*(int*)((byte*)c + 4) = (int)bal(_First, _Last, (CWorkshopItem**)*(int*)c, (std.nn*)c);
+		*(int*)((byte*)c + 4) = (int)bal(_First, _Last, (CWorkshopItem**)*(int*)c, (std.allocator*)c);
 	}
 
-	internal unsafe static CWorkshopItem** bal(CWorkshopItem** _First, CWorkshopItem** _Last, CWorkshopItem** _Dest, std.nn* _Al)
+	internal unsafe static CWorkshopItem** bal(CWorkshopItem** _First, CWorkshopItem** _Last, CWorkshopItem** _Dest, std.allocator* _Al)
 	{
 		uint byteCount = (uint)((byte*)_Last - (byte*)_First);
 		memmove(_Dest, _First, byteCount);
@@ -181,7 +181,7 @@ internal partial class Module1
 	/// Moves the string to a heap buffer for at least _Newsize characters (growing by half at
 	/// least), starting with _Keep characters copied from _Ptr, which may lie in the old buffer.
 	/// </summary>
-	private unsafe static void GrowString(std.dz* c, uint _Newsize, sbyte* _Ptr, uint _Keep)
+	private unsafe static void GrowString(std.@string* c, uint _Newsize, sbyte* _Ptr, uint _Keep)
 	{
 		if (_Newsize > 2147483646u)
 		{
@@ -204,7 +204,7 @@ internal partial class Module1
 		*(int*)((byte*)c + 20) = (int)newCapacity;
 	}
 
-	internal unsafe static std.dz* avy(std.dz* c, sbyte* _Ptr, uint _Count)
+	internal unsafe static std.@string* avy(std.@string* c, sbyte* _Ptr, uint _Count)
 	{
 		if (_Count > (uint)*(int*)((byte*)c + 20))
 		{
@@ -218,7 +218,7 @@ internal partial class Module1
 		return c;
 	}
 
-	internal unsafe static std.dz* aog(std.dz* c, uint _Count, sbyte _Ch)
+	internal unsafe static std.@string* aog(std.@string* c, uint _Count, sbyte _Ch)
 	{
 		uint size = avs(c);
 		if (_Count > 2147483646u - size)
@@ -238,7 +238,7 @@ internal partial class Module1
 		return c;
 	}
 
-	internal unsafe static std.dz* awn(std.dz* c, uint _Off, uint _Count)
+	internal unsafe static std.@string* awn(std.@string* c, uint _Off, uint _Count)
 	{
 		uint size = avs(c);
 		if (_Count > size - _Off)
@@ -251,7 +251,7 @@ internal partial class Module1
 		return c;
 	}
 
-	internal unsafe static void aku(std.dz* c)
+	internal unsafe static void aku(std.@string* c)
 	{
 		if ((uint)*(int*)((byte*)c + 20) >= 16u)
 		{
@@ -261,7 +261,7 @@ internal partial class Module1
 		avr(c, 0u);
 	}
 
-	internal unsafe static void akx(std.dz* c, std.dz* _Right)
+	internal unsafe static void akx(std.@string* c, std.@string* _Right)
 	{
 		uint size = avs(_Right);
 		if ((uint)*(int*)((byte*)_Right + 20) >= 16u)
@@ -278,34 +278,34 @@ internal partial class Module1
 		avr(_Right, 0u);
 	}
 
-	internal unsafe static sbyte* cao(std.fs* c)
+	internal unsafe static sbyte* cao(std.streambuf* c)
 	{
 		return (sbyte*)*(int*)((byte*)c + 4);
 	}
 
-	internal unsafe static sbyte* can(std.fs* c)
+	internal unsafe static sbyte* can(std.streambuf* c)
 	{
 		return (sbyte*)*(int*)((byte*)c + 8);
 	}
 
-	internal unsafe static sbyte* cal(std.fs* c)
+	internal unsafe static sbyte* cal(std.streambuf* c)
 	{
 		return (sbyte*)*(int*)((byte*)c + 12);
 	}
 
-	internal unsafe static void cai(std.fs* c)
+	internal unsafe static void cai(std.streambuf* c)
 	{
 		*(int*)((byte*)c + 8) -= 1;
 	}
 
-	internal unsafe static void cas(std.fs* c, sbyte* _First, sbyte* _Next, sbyte* _Last)
+	internal unsafe static void cas(std.streambuf* c, sbyte* _First, sbyte* _Next, sbyte* _Last)
 	{
 		*(int*)((byte*)c + 4) = (int)_First;
 		*(int*)((byte*)c + 8) = (int)_Next;
 		*(int*)((byte*)c + 12) = (int)_Last;
 	}
 
-	internal unsafe static void car(std.fs* c)
+	internal unsafe static void car(std.streambuf* c)
 	{
 		for (int offset = 4; offset <= 24; offset += 4)
 		{
@@ -313,9 +313,9 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static void avd(std.nl* c, int _File, std.nl._Initfl _Which)
+	internal unsafe static void avd(std.filebuf* c, int _File, std.filebuf._Initfl _Which)
 	{
-		car((std.fs*)c);
+		car((std.streambuf*)c);
 		*(int*)((byte*)c + 56) = 0;
 		*(int*)((byte*)c + 76) = _File;
 		*(int*)((byte*)c + 80) = 0;
@@ -368,14 +368,14 @@ internal partial class Module1
 		return (std._Facet_base*)LocaleFacet(_Loc, 8);
 	}
 
-	internal unsafe static std.eu* axa(std.locale* _Loc)
+	internal unsafe static std.collate* axa(std.locale* _Loc)
 	{
-		return (std.eu*)LocaleFacet(_Loc, 12);
+		return (std.collate*)LocaleFacet(_Loc, 12);
 	}
 
-	internal unsafe static std.ft* axl(std.locale* _Loc)
+	internal unsafe static std.codecvt* axl(std.locale* _Loc)
 	{
-		return (std.ft*)LocaleFacet(_Loc, 16);
+		return (std.codecvt*)LocaleFacet(_Loc, 16);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -402,7 +402,7 @@ internal partial class Module1
 	/// The UTF-8 codecvt's length: the bytes of at most _Count whole characters of up to 6 bytes
 	/// (aso) from _First1.
 	/// </summary>
-	internal unsafe static int axf(std.nj* c, _Mbstatet* _State, sbyte* _First1, sbyte* _Last1, uint _Count)
+	internal unsafe static int axf(std.codecvt_utf8* c, _Mbstatet* _State, sbyte* _First1, sbyte* _Last1, uint _Count)
 	{
 		sbyte* next = _First1;
 		for (uint characters = 0u; characters < _Count && next < _Last1; characters++)
@@ -439,7 +439,7 @@ internal partial class Module1
 	/// match must start at _First. A regex without a pattern matches nothing.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool baa(sbyte* _First, sbyte* _Last, void* _Matches, std.ni* _Re, std.regex_constants.match_flag_type _Flgs, bool _Search)
+	internal unsafe static bool baa(sbyte* _First, sbyte* _Last, void* _Matches, std.regex* _Re, std.regex_constants.match_flag_type _Flgs, bool _Search)
 	{
 		sbyte* pattern = (sbyte*)*(int*)_Re;
 		if (pattern == null)

@@ -21,40 +21,40 @@ namespace std
     // Narrow string: characters inline at +0 (15 and a terminator) or, from capacity 16 on, on
     // the heap behind the pointer at +0; size +16, capacity +20.
     [StructLayout(LayoutKind.Sequential, Size = 24)]
-    internal struct dz { }
+    internal struct @string { }
 
-    // Wide strings: as dz, on the heap from capacity 8 on.
+    // Wide strings: as @string, on the heap from capacity 8 on.
     [StructLayout(LayoutKind.Sequential, Size = 24)]
-    internal struct eh { }
-
-    [StructLayout(LayoutKind.Sequential, Size = 24)]
-    internal struct gh { }
+    internal struct wstring { }
 
     [StructLayout(LayoutKind.Sequential, Size = 24)]
-    internal struct gi { }
+    internal struct wstring_val { }
+
+    [StructLayout(LayoutKind.Sequential, Size = 24)]
+    internal struct string_val { }
 
     // Vectors: begin +0, end +4, end of storage +8.
     [StructLayout(LayoutKind.Sequential, Size = 12)]
-    internal struct lq { }
+    internal struct vector { }
 
     [StructLayout(LayoutKind.Sequential, Size = 12)]
-    internal struct lr { }
+    internal struct vector_val { }
 
     [StructLayout(LayoutKind.Sequential, Size = 12)]
-    internal struct no { }
+    internal struct compressed_pair { }
 
     // Allocator (stateless).
     [StructLayout(LayoutKind.Sequential, Size = 1)]
-    internal struct nn { }
+    internal struct allocator { }
 
     // Stream buffer: get area first +4, next +8, end +12; put area +16, +20, +24.
     [StructLayout(LayoutKind.Sequential, Size = 56)]
-    internal struct fs { }
+    internal struct streambuf { }
 
     // File buffer: a stream buffer, then converter +56, putback byte +60, FILE* +76, saved get
     // area +80/+84.
     [StructLayout(LayoutKind.Sequential, Size = 88)]
-    internal struct nl
+    internal struct filebuf
     {
         internal enum _Initfl
         {
@@ -64,22 +64,22 @@ namespace std
 
     // Input file stream: its file buffer starts at +16, so the FILE* is at +92.
     [StructLayout(LayoutKind.Sequential, Size = 104)]
-    internal struct nh { }
+    internal struct ifstream { }
 
     // Regex traits: ctype +0, collate +4, locale +8.
     [StructLayout(LayoutKind.Sequential, Size = 12)]
-    internal struct nm { }
+    internal struct regex_traits { }
 
     [StructLayout(LayoutKind.Sequential, Size = 12)]
     internal struct ng { }
 
     // Collate facet: a facet (+4 references), its _Collvec at +8.
     [StructLayout(LayoutKind.Sequential, Size = 16)]
-    internal struct eu { }
+    internal struct collate { }
 
     // Stream position: offset +0, base +8.
     [StructLayout(LayoutKind.Sequential, Size = 16)]
-    internal struct gj { }
+    internal struct fpos { }
 
     [StructLayout(LayoutKind.Sequential, Size = 24)]
     internal struct nq { }
@@ -99,10 +99,10 @@ namespace std
 
     // Iterators: the pointer at +0.
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct gu { }
+    internal struct string_iterator { }
 
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct ci { }
+    internal struct string_const_iterator { }
 
     // A locale: its implementation at +0 (references +4, ctype +8, collate +12, codecvt +16);
     // 0 is the classic locale.
@@ -117,14 +117,14 @@ namespace std
     internal struct codecvt_base { }
 
     [StructLayout(LayoutKind.Sequential, Size = 12)]
-    internal struct ft { }
+    internal struct codecvt { }
 
     [StructLayout(LayoutKind.Sequential, Size = 12)]
-    internal struct nj { }
+    internal struct codecvt_utf8 { }
 
     // Regex: its pattern (NUL-terminated UTF-8) behind the pointer at +0.
     [StructLayout(LayoutKind.Sequential, Size = 8)]
-    internal struct ni { }
+    internal struct regex { }
 
     [StructLayout(LayoutKind.Sequential, Size = 1)]
     internal struct db { }

@@ -25,7 +25,7 @@ namespace WorkshopInstaller.Tests
         [Fact]
         public void VectorGrowsPastItsCapacityWithItsElementsIntact()
         {
-            std.lq* vector = (std.lq*)Module1.@new(12u);
+            std.vector* vector = (std.vector*)Module1.@new(12u);
             Module1.auc(vector);
             int capacity = 0;
             int grown = 0;

@@ -19,7 +19,7 @@ namespace WorkshopInstaller
         /// </summary>
         public static void Start(CMainModule* c)
         {
-            std.lq* items = (std.lq*)((byte*)c + 12);
+            std.vector* items = (std.vector*)((byte*)c + 12);
             for (int index = 0; index < (*(int*)((byte*)items + 4) - *(int*)items >> 2); index++)
             {
                 global::CWorkshopItem* item = (global::CWorkshopItem*)*(int*)(*(int*)items + index * 4);
@@ -47,7 +47,7 @@ namespace WorkshopInstaller
         public static void Refresh(CMainModule* c)
         {
             sbyte* folder = stackalloc sbyte[4096];
-            std.lq* items = (std.lq*)((byte*)c + 12);
+            std.vector* items = (std.vector*)((byte*)c + 12);
             for (int index = 0; index < (*(int*)((byte*)items + 4) - *(int*)items >> 2); index++)
             {
                 global::CWorkshopItem* item = (global::CWorkshopItem*)*(int*)(*(int*)items + index * 4);
@@ -77,7 +77,7 @@ namespace WorkshopInstaller
             *(int*)((byte*)item + 12) = (int)Module1.CodePageToUnicode(65001, description);
             *(ulong*)((byte*)item + 16) = authorId;
             *(int*)((byte*)c + 4) = (int)item;
-            Module1.aty((std.lq*)((byte*)c + 24), &item);
+            Module1.aty((std.vector*)((byte*)c + 24), &item);
             int received = ++*(int*)((byte*)c + 36);
             Module1.SetLoading(c, received * 100 / Module1.GetItemTotal(c));
         }
