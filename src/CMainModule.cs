@@ -37,8 +37,8 @@ internal partial class Module1
 			*(int*)c = 0;
 			*(int*)((byte*)c + 4) = 0;
 			*(byte*)((byte*)c + 8) = 0;
-			auc((std.vector*)((byte*)c + 12));
-			auc((std.vector*)((byte*)c + 24));
+			VectorInit((std.vector*)((byte*)c + 12));
+			VectorInit((std.vector*)((byte*)c + 24));
 			*(int*)((byte*)c + 36) = 0;
 			ulong[] ids = new ulong[SteamUGC_GetNumSubscribedItems()];
 			uint count;
@@ -55,7 +55,7 @@ internal partial class Module1
 				}
 				*(ulong*)item = ids[index];
 				*(byte*)((byte*)item + 40) = 1;
-				aty((std.vector*)((byte*)c + 12), &item);
+				VectorPushBack((std.vector*)((byte*)c + 12), &item);
 			}
 			*(int*)((byte*)c + 40) = (int)count;
 			m_pMainModule = c;

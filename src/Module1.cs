@@ -88,7 +88,7 @@ internal partial class Module1
 
 	/// <summary>
 	/// Converts a NUL-terminated string in the given code page to a newly allocated NUL-terminated
-	/// UTF-16 buffer from byx, which the caller must free. A null input gives null, and a
+	/// UTF-16 buffer from Allocate, which the caller must free. A null input gives null, and a
 	/// conversion failure also gives null.
 	/// </summary>
 	internal unsafe static char* CodePageToUnicode(int codePage, sbyte* src)
@@ -112,7 +112,7 @@ internal partial class Module1
 		// reports failure for a zero length.
 		if (length == 0)
 		{
-			char* empty = (char*)(void*)byx(2u);
+			char* empty = (char*)(void*)Allocate(2u);
 			*empty = '\0';
 			return empty;
 		}
@@ -129,14 +129,14 @@ internal partial class Module1
 		// bytes. A count above int.MaxValue becomes -1, so the allocation request is for
 		// 0xFFFFFFFF bytes instead of a wrapped small size.
 		int byteCount = (((uint)bufferLength <= 2147483647u) ? (bufferLength << 1) : (-1));
-		char* result = (char*)(void*)byx((uint)byteCount);
+		char* result = (char*)(void*)Allocate((uint)byteCount);
 		// The terminator is written before the second call because that call fills exactly
 		// wideLength units and adds none.
 		result[wideLength] = '\0';
 		if (MultiByteToWideChar((uint)codePage, 0u, src, length, result, wideLength) == 0)
 		{
 			// The buffer is freed on failure so that a null result never leaks memory.
-			byz(result);
+			Free(result);
 			return null;
 		}
 		return result;
@@ -180,61 +180,61 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static int asn(std.codecvt_utf8* c)
+	internal unsafe static int CodecvtUtf8Encoding(std.codecvt_utf8* c)
 	{
 		return 0;
 	}
 
-	internal unsafe static int aso(std.codecvt_utf8* c)
+	internal unsafe static int CodecvtUtf8MaxLength(std.codecvt_utf8* c)
 	{
 		return 6;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool asp(std.codecvt_utf8* c)
+	internal unsafe static bool CodecvtUtf8AlwaysNoconv(std.codecvt_utf8* c)
 	{
 		return false;
 	}
 
-	internal unsafe static int asq(std.codecvt_utf8* c, _Mbstatet* _State, sbyte* _First1, sbyte* _Last1, uint _Count)
+	internal unsafe static int CodecvtUtf8Length(std.codecvt_utf8* c, _Mbstatet* _State, sbyte* _First1, sbyte* _Last1, uint _Count)
 	{
-		return axf(c, _State, _First1, _Last1, _Count);
+		return Utf8CharsLength(c, _State, _First1, _Last1, _Count);
 	}
 
-	internal unsafe static int asr(std.codecvt_utf8* c, _Mbstatet* _State, sbyte* _First2, sbyte* _Last2, sbyte** _Mid2)
+	internal unsafe static int CodecvtUtf8Unshift(std.codecvt_utf8* c, _Mbstatet* _State, sbyte* _First2, sbyte* _Last2, sbyte** _Mid2)
 	{
 		*_Mid2 = _First2;
 		return 3;
 	}
 
-	internal unsafe static std.fpos* asy(std.fpos* c, long _Off)
+	internal unsafe static std.fpos* FposSubtract(std.fpos* c, long _Off)
 	{
 		*(long*)c = *(long*)c - _Off;
 		return c;
 	}
 
-	internal unsafe static long asz(std.fpos* c, std.fpos* _Right)
+	internal unsafe static long FposDifference(std.fpos* c, std.fpos* _Right)
 	{
 		// Takes the difference of two positions, each stored as an offset at +0 plus a base at +8.
-		// ata gives the same sum for one position.
+		// FposOffset gives the same sum for one position.
 		return *(long*)((byte*)c + 8) - *(long*)((byte*)_Right + 8) - *(long*)_Right + *(long*)c;
 	}
 
-	internal unsafe static long ata(std.fpos* c)
+	internal unsafe static long FposOffset(std.fpos* c)
 	{
 		return *(long*)((byte*)c + 8) + *(long*)c;
 	}
 
-	internal unsafe static void atc(std.filebuf* c, std.locale* _Loc)
+	internal unsafe static void FilebufImbue(std.filebuf* c, std.locale* _Loc)
 	{
-		std.codecvt* converter = axl(_Loc);
-		if (bzi((std.codecvt_base*)converter))
+		std.codecvt* converter = UseCodecvt(_Loc);
+		if (CodecvtAlwaysNoconv((std.codecvt_base*)converter))
 		{
 			*(int*)((byte*)c + 56) = 0;
 			return;
 		}
 		*(int*)((byte*)c + 56) = (int)converter;
-		car((std.streambuf*)c);
+		StreambufInit((std.streambuf*)c);
 	}
 
 	/// <summary>
@@ -242,7 +242,7 @@ internal partial class Module1
 	/// buffering (0). The stream is reinitialized only if setvbuf succeeds, otherwise the result is
 	/// null.
 	/// </summary>
-	internal unsafe static std.streambuf* ate(std.filebuf* c, sbyte* _Buffer, long _Count)
+	internal unsafe static std.streambuf* FilebufSetbuf(std.filebuf* c, sbyte* _Buffer, long _Count)
 	{
 		int mode;
 		if (_Buffer == null && _Count == 0L)
@@ -256,22 +256,22 @@ internal partial class Module1
 		uint file = (uint)*(int*)((byte*)c + 76);
 		if (file != 0u && setvbuf((_iobuf*)file, _Buffer, mode, (uint)_Count) == 0)
 		{
-			avd(c, *(int*)((byte*)c + 76), std.filebuf._Initfl._Openfl);
+			FilebufInit(c, *(int*)((byte*)c + 76), std.filebuf._Initfl._Openfl);
 			return (std.streambuf*)c;
 		}
 		return null;
 	}
 
-	internal unsafe static int atl(std.filebuf* c, int _Meta)
+	internal unsafe static int FilebufPbackfail(std.filebuf* c, int _Meta)
 	{
-		sbyte* next = can((std.streambuf*)c);
+		sbyte* next = StreambufGptr((std.streambuf*)c);
 		// The first choice is to step back inside the current get buffer. This works when the
 		// previous byte matches _Meta, or when _Meta is -1, which means any byte.
-		if (next != null && (uint)cao((std.streambuf*)c) < (uint)next)
+		if (next != null && (uint)StreambufEback((std.streambuf*)c) < (uint)next)
 		{
 			if (-1 == _Meta || (byte)next[-1] == _Meta)
 			{
-				cai((std.streambuf*)c);
+				StreambufStepBack((std.streambuf*)c);
 				return ((_Meta == -1) ? 0 : _Meta);
 			}
 		}
@@ -290,10 +290,10 @@ internal partial class Module1
 			// Otherwise the byte goes into the single-byte putback slot at +60, which can hold
 			// only one byte. A second putback while the slot is in use fails with -1.
 			sbyte* putback = (sbyte*)((byte*)c + 60);
-			if (can((std.streambuf*)c) != putback)
+			if (StreambufGptr((std.streambuf*)c) != putback)
 			{
 				*putback = unchecked((sbyte)_Meta);
-				auz(c);
+				FilebufSetPutback(c);
 				return _Meta;
 			}
 			return -1;
@@ -301,12 +301,12 @@ internal partial class Module1
 		return -1;
 	}
 
-	internal unsafe static sbyte atn(int* _Meta)
+	internal unsafe static sbyte ToCharType(int* _Meta)
 	{
 		return unchecked((sbyte)(*_Meta));
 	}
 
-	internal unsafe static void ato(std.filebuf* c)
+	internal unsafe static void FilebufUnlock(std.filebuf* c)
 	{
 		uint file = (uint)*(int*)((byte*)c + 76);
 		if (file != 0u)
@@ -315,7 +315,7 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static void atp(std.filebuf* c)
+	internal unsafe static void FilebufLock(std.filebuf* c)
 	{
 		uint file = (uint)*(int*)((byte*)c + 76);
 		if (file != 0u)
@@ -325,7 +325,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool ats(std.ifstream* c)
+	internal unsafe static bool IfstreamIsOpen(std.ifstream* c)
 	{
 		return *(int*)((byte*)c + 92) != 0;
 	}
@@ -335,31 +335,31 @@ internal partial class Module1
 		return 9784;
 	}
 
-	internal unsafe static void atw(std.vector* c)
+	internal unsafe static void VectorClear(std.vector* c)
 	{
 		*(int*)((byte*)c + 4) = *(int*)c;
 	}
 
-	internal unsafe static std.vector* atx(std.vector* c, std.vector* _Right)
+	internal unsafe static std.vector* VectorOperatorAssign(std.vector* c, std.vector* _Right)
 	{
 		if (c != _Right)
 		{
-			baj(c, (CWorkshopItem**)*(int*)_Right, (CWorkshopItem**)*(int*)((byte*)_Right + 4), default(std.forward_iterator_tag));
+			VectorAssignRange(c, (CWorkshopItem**)*(int*)_Right, (CWorkshopItem**)*(int*)((byte*)_Right + 4), default(std.forward_iterator_tag));
 		}
 		return c;
 	}
 
-	internal unsafe static void aty(std.vector* c, CWorkshopItem** _Val)
+	internal unsafe static void VectorPushBack(std.vector* c, CWorkshopItem** _Val)
 	{
-		atz(c, _Val);
+		VectorEmplaceBack(c, _Val);
 	}
 
-	internal unsafe static void aub(std.vector* c)
+	internal unsafe static void VectorDestroy(std.vector* c)
 	{
-		avm(c);
+		VectorTidy(c);
 	}
 
-	internal unsafe static std.vector* auc(std.vector* c)
+	internal unsafe static std.vector* VectorInit(std.vector* c)
 	{
 		*(int*)c = 0;
 		*(int*)((byte*)c + 4) = 0;
@@ -367,7 +367,7 @@ internal partial class Module1
 		return c;
 	}
 
-	internal unsafe static int aud(std.collate* c, sbyte* _First, sbyte* _Last)
+	internal unsafe static int CollateHash(std.collate* c, sbyte* _First, sbyte* _Last)
 	{
 		uint index = 0u;
 		uint hash = 2166136261u;
@@ -386,7 +386,7 @@ internal partial class Module1
 		return unchecked((int)hash);
 	}
 
-	internal unsafe static int auf(std.collate* c, sbyte* _First1, sbyte* _Last1, sbyte* _First2, sbyte* _Last2)
+	internal unsafe static int CollateCompare(std.collate* c, sbyte* _First1, sbyte* _Last1, sbyte* _First2, sbyte* _Last2)
 	{
 		int comparison = _Strcoll(_First1, _Last1, _First2, _Last2, (_Collvec*)((byte*)c + 8));
 		int result;
@@ -407,17 +407,17 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool auh(std.wstring* c)
+	internal unsafe static bool WstringEmpty(std.wstring* c)
 	{
 		return *(int*)((byte*)c + 16) == 0;
 	}
 
-	internal unsafe static uint aui(std.wstring* c)
+	internal unsafe static uint WstringSize(std.wstring* c)
 	{
 		return (uint)*(int*)((byte*)c + 16);
 	}
 
-	internal unsafe static char* auj(std.wstring* c)
+	internal unsafe static char* WstringCStr(std.wstring* c)
 	{
 		char* data = (char*)c;
 		// Small-string layout for wide strings: a capacity of 8 or more at +20 means the data is
@@ -430,7 +430,7 @@ internal partial class Module1
 		return data;
 	}
 
-	internal unsafe static char* auk(std.wstring* c, uint _Off)
+	internal unsafe static char* WstringAt(std.wstring* c, uint _Off)
 	{
 		char* data = (char*)c;
 		if ((uint)*(int*)((byte*)c + 20) >= 8u)
@@ -440,7 +440,7 @@ internal partial class Module1
 		return data + _Off;
 	}
 
-	internal unsafe static void aul(std.@string* c, uint _Newsize, sbyte _Ch)
+	internal unsafe static void StringResize(std.@string* c, uint _Newsize, sbyte _Ch)
 	{
 		uint size = (uint)*(int*)((byte*)c + 16);
 		if (_Newsize <= size)
@@ -457,10 +457,10 @@ internal partial class Module1
 			return;
 		}
 		// Growing appends (_Newsize - size) copies of _Ch.
-		aog(c, _Newsize - size, _Ch);
+		StringAppend(c, _Newsize - size, _Ch);
 	}
 
-	internal unsafe static std.@string* aum(std.@string* c, sbyte* _Ptr)
+	internal unsafe static std.@string* StringOperatorAssign(std.@string* c, sbyte* _Ptr)
 	{
 		sbyte* end = _Ptr;
 		if (*_Ptr != 0)
@@ -472,10 +472,10 @@ internal partial class Module1
 			while (*end != 0);
 		}
 		int length = (int)(end - _Ptr);
-		return avy(c, _Ptr, (uint)length);
+		return StringAssign(c, _Ptr, (uint)length);
 	}
 
-	internal unsafe static std.@string* aum(std.@string* c, std.@string* _Right)
+	internal unsafe static std.@string* StringOperatorAssign(std.@string* c, std.@string* _Right)
 	{
 		if (c != _Right)
 		{
@@ -484,61 +484,61 @@ internal partial class Module1
 			{
 				data = (sbyte*)*(int*)_Right;
 			}
-			avy(c, data, (uint)*(int*)((byte*)_Right + 16));
+			StringAssign(c, data, (uint)*(int*)((byte*)_Right + 16));
 		}
 		return c;
 	}
 
 	internal unsafe static void aun(std.ng* c)
 	{
-		apb((std.locale*)((byte*)c + 8));
+		LocaleRelease((std.locale*)((byte*)c + 8));
 	}
 
-	internal unsafe static void auu(std.regex_traits* c)
+	internal unsafe static void RegexTraitsRelease(std.regex_traits* c)
 	{
-		apb((std.locale*)((byte*)c + 8));
+		LocaleRelease((std.locale*)((byte*)c + 8));
 	}
 
-	internal unsafe static void auz(std.filebuf* c)
+	internal unsafe static void FilebufSetPutback(std.filebuf* c)
 	{
 		sbyte* putback = (sbyte*)((byte*)c + 60);
-		if (cao((std.streambuf*)c) != putback)
+		if (StreambufEback((std.streambuf*)c) != putback)
 		{
-			*(int*)((byte*)c + 80) = (int)cao((std.streambuf*)c);
-			*(int*)((byte*)c + 84) = (int)cal((std.streambuf*)c);
+			*(int*)((byte*)c + 80) = (int)StreambufEback((std.streambuf*)c);
+			*(int*)((byte*)c + 84) = (int)StreambufEgptr((std.streambuf*)c);
 		}
-		// While the putback byte is active, the saved next and end pointers at +80 and +84 let ava
-		// restore the original buffer afterwards.
-		cas((std.streambuf*)c, putback, putback, (sbyte*)((byte*)c + 61));
+		// While the putback byte is active, the saved first and end pointers at +80 and +84 let
+		// FilebufResetPutback restore the original buffer afterwards.
+		StreambufSetg((std.streambuf*)c, putback, putback, (sbyte*)((byte*)c + 61));
 	}
 
-	internal unsafe static void ava(std.filebuf* c)
+	internal unsafe static void FilebufResetPutback(std.filebuf* c)
 	{
-		if (cao((std.streambuf*)c) == (sbyte*)((byte*)c + 60))
+		if (StreambufEback((std.streambuf*)c) == (sbyte*)((byte*)c + 60))
 		{
 			sbyte* savedBack = (sbyte*)*(int*)((byte*)c + 80);
-			cas((std.streambuf*)c, savedBack, savedBack, (sbyte*)*(int*)((byte*)c + 84));
+			StreambufSetg((std.streambuf*)c, savedBack, savedBack, (sbyte*)*(int*)((byte*)c + 84));
 		}
 	}
 
-	internal unsafe static void avb(std.filebuf* c, std.codecvt* _Newcvt)
+	internal unsafe static void FilebufInitConverter(std.filebuf* c, std.codecvt* _Newcvt)
 	{
-		if (bzi((std.codecvt_base*)_Newcvt))
+		if (CodecvtAlwaysNoconv((std.codecvt_base*)_Newcvt))
 		{
 			*(int*)((byte*)c + 56) = 0;
 			return;
 		}
 		*(int*)((byte*)c + 56) = (int)_Newcvt;
-		car((std.streambuf*)c);
+		StreambufInit((std.streambuf*)c);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool avg(std.filebuf* c)
+	internal unsafe static bool FilebufIsOpen(std.filebuf* c)
 	{
 		return *(int*)((byte*)c + 76) != 0;
 	}
 
-	internal unsafe static uint avj(sbyte* _Str)
+	internal unsafe static uint CStringLength(sbyte* _Str)
 	{
 		sbyte* end = _Str;
 		if (*_Str != 0)
@@ -552,7 +552,7 @@ internal partial class Module1
 		return (uint)(int)(end - _Str);
 	}
 
-	internal unsafe static std.allocator* avk(std.vector* c)
+	internal unsafe static std.allocator* VectorGetAllocator(std.vector* c)
 	{
 		return (std.allocator*)c;
 	}
@@ -565,12 +565,12 @@ internal partial class Module1
 	{
 	}
 
-	internal unsafe static void avo(std.vector* c, std.vector* _Right, std.db tag)
+	internal unsafe static void VectorCopyAssign(std.vector* c, std.vector* _Right, std.db tag)
 	{
-		baj(c, (CWorkshopItem**)*(int*)_Right, (CWorkshopItem**)*(int*)((byte*)_Right + 4), default(std.forward_iterator_tag));
+		VectorAssignRange(c, (CWorkshopItem**)*(int*)_Right, (CWorkshopItem**)*(int*)((byte*)_Right + 4), default(std.forward_iterator_tag));
 	}
 
-	internal unsafe static char* cbz(std.wstring_val* c)
+	internal unsafe static char* WstringValPtr(std.wstring_val* c)
 	{
 		char* data = (char*)c;
 		if ((uint)*(int*)((byte*)c + 20) >= 8u)
@@ -580,7 +580,7 @@ internal partial class Module1
 		return data;
 	}
 
-	internal unsafe static void avr(std.@string* c, uint _Newsize)
+	internal unsafe static void StringSetSize(std.@string* c, uint _Newsize)
 	{
 		*(int*)((byte*)c + 16) = (int)_Newsize;
 		sbyte* data = (sbyte*)c;
@@ -591,12 +591,12 @@ internal partial class Module1
 		data[_Newsize] = 0;
 	}
 
-	internal unsafe static uint avs(std.@string* c)
+	internal unsafe static uint StringSize(std.@string* c)
 	{
 		return (uint)*(int*)((byte*)c + 16);
 	}
 
-	internal unsafe static sbyte* avt(std.@string* c)
+	internal unsafe static sbyte* StringCStr(std.@string* c)
 	{
 		sbyte* data = (sbyte*)c;
 		if ((uint)*(int*)((byte*)c + 20) >= 16u)
@@ -606,7 +606,7 @@ internal partial class Module1
 		return data;
 	}
 
-	internal unsafe static sbyte* avu(std.@string* c)
+	internal unsafe static sbyte* StringPtr(std.@string* c)
 	{
 		sbyte* data = (sbyte*)c;
 		if ((uint)*(int*)((byte*)c + 20) >= 16u)
@@ -616,16 +616,16 @@ internal partial class Module1
 		return data;
 	}
 
-	internal unsafe static std.@string* avx(std.@string* c, uint _Off, uint _Count)
+	internal unsafe static std.@string* StringErase(std.@string* c, uint _Off, uint _Count)
 	{
 		if ((uint)*(int*)((byte*)c + 16) < _Off)
 		{
-			awv();
+			ThrowOutOfRange();
 		}
-		return awn(c, _Off, _Count);
+		return StringEraseUnchecked(c, _Off, _Count);
 	}
 
-	internal unsafe static std.@string* avy(std.@string* c, sbyte* _Ptr)
+	internal unsafe static std.@string* StringAssign(std.@string* c, sbyte* _Ptr)
 	{
 		sbyte* end = _Ptr;
 		if (*_Ptr != 0)
@@ -637,25 +637,25 @@ internal partial class Module1
 			while (*end != 0);
 		}
 		int length = (int)(end - _Ptr);
-		return avy(c, _Ptr, (uint)length);
+		return StringAssign(c, _Ptr, (uint)length);
 	}
 
-	internal unsafe static void awc(std.@string* c, std.@string* _Right, std.db tag)
+	internal unsafe static void StringCopyAssign(std.@string* c, std.@string* _Right, std.db tag)
 	{
 		sbyte* data = (sbyte*)_Right;
 		if ((uint)*(int*)((byte*)_Right + 20) >= 16u)
 		{
 			data = (sbyte*)*(int*)_Right;
 		}
-		avy(c, data, (uint)*(int*)((byte*)_Right + 16));
+		StringAssign(c, data, (uint)*(int*)((byte*)_Right + 16));
 	}
 
-	internal static int awd()
+	internal static int Eof()
 	{
 		return -1;
 	}
 
-	internal unsafe static int awe(int* _Meta)
+	internal unsafe static int NotEof(int* _Meta)
 	{
 		int value = *_Meta;
 		int result;
@@ -671,30 +671,30 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool awf(int* _Left, int* _Right)
+	internal unsafe static bool EqIntType(int* _Left, int* _Right)
 	{
 		return *_Left == *_Right;
 	}
 
-	internal unsafe static int awg(sbyte* _Ch)
+	internal unsafe static int ToIntType(sbyte* _Ch)
 	{
 		return unchecked((byte)(*_Ch));
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool awh(std.string_const_iterator* c, std.string_const_iterator* _Right)
+	internal unsafe static bool StringConstIteratorNotEqual(std.string_const_iterator* c, std.string_const_iterator* _Right)
 	{
 		return *(int*)c != *(int*)_Right;
 	}
 
-	internal unsafe static void awi(std.regex_traits* c)
+	internal unsafe static void RegexTraitsCacheLocale(std.regex_traits* c)
 	{
 		std.locale* locale = (std.locale*)((byte*)c + 8);
-		*(int*)c = (int)ayl(locale);
-		*(int*)((byte*)c + 4) = (int)axa(locale);
+		*(int*)c = (int)UseCtype(locale);
+		*(int*)((byte*)c + 4) = (int)UseCollate(locale);
 	}
 
-	internal unsafe static std.allocator* awj(std.compressed_pair* c)
+	internal unsafe static std.allocator* CompressedPairFirst(std.compressed_pair* c)
 	{
 		return (std.allocator*)c;
 	}
@@ -704,7 +704,7 @@ internal partial class Module1
 		return (std.allocator*)c;
 	}
 
-	internal unsafe static std.string_iterator* awl(std.@string* c, std.string_iterator* e)
+	internal unsafe static std.string_iterator* StringEnd(std.@string* c, std.string_iterator* e)
 	{
 		sbyte* data = (sbyte*)c;
 		if ((uint)*(int*)((byte*)c + 20) >= 16u)
@@ -715,7 +715,7 @@ internal partial class Module1
 		return e;
 	}
 
-	internal unsafe static std.string_iterator* awm(std.@string* c, std.string_iterator* e)
+	internal unsafe static std.string_iterator* StringBegin(std.@string* c, std.string_iterator* e)
 	{
 		sbyte* data = (sbyte*)c;
 		if ((uint)*(int*)((byte*)c + 20) >= 16u)
@@ -726,25 +726,25 @@ internal partial class Module1
 		return e;
 	}
 
-	internal unsafe static std.@string* ccf(std.@string* c, std.@string* _Right)
+	internal unsafe static std.@string* StringOperatorMoveAssign(std.@string* c, std.@string* _Right)
 	{
 		if (c != _Right)
 		{
-			aku(c);
-			akx(c, _Right);
+			StringTidy(c);
+			StringTakeContents(c, _Right);
 		}
 		return c;
 	}
 
-	internal unsafe static void awo(std.string_val* c, uint _Off)
+	internal unsafe static void StringValCheckOffset(std.string_val* c, uint _Off)
 	{
 		if ((uint)*(int*)((byte*)c + 16) < _Off)
 		{
-			awv();
+			ThrowOutOfRange();
 		}
 	}
 
-	internal unsafe static char* awp(char* _First1, char* _First2, uint _Count)
+	internal unsafe static char* WcharMove(char* _First1, char* _First2, uint _Count)
 	{
 		// _Count is in characters, so the byte count is doubled; memmove allows the ranges to
 		// overlap.
@@ -752,19 +752,19 @@ internal partial class Module1
 		return _First1;
 	}
 
-	internal unsafe static std.string_iterator* awq(std.string_iterator* c, sbyte* _Ptr, std._Container_base0* _Container)
+	internal unsafe static std.string_iterator* StringIteratorInit(std.string_iterator* c, sbyte* _Ptr, std._Container_base0* _Container)
 	{
 		*(int*)c = (int)_Ptr;
 		return c;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool awr(std.string_const_iterator* c, std.string_const_iterator* _Right)
+	internal unsafe static bool StringConstIteratorEqual(std.string_const_iterator* c, std.string_const_iterator* _Right)
 	{
 		return *(int*)c == *(int*)_Right;
 	}
 
-	internal unsafe static std.string_const_iterator* aws(std.string_const_iterator* c, sbyte* _Parg, std._Container_base0* _Pstring)
+	internal unsafe static std.string_const_iterator* StringConstIteratorInit(std.string_const_iterator* c, sbyte* _Parg, std._Container_base0* _Pstring)
 	{
 		*(int*)c = (int)_Parg;
 		return c;
@@ -775,13 +775,13 @@ internal partial class Module1
 		return (std.allocator*)c;
 	}
 
-	internal unsafe static void awt(std.@string* c, std.@string* _Right, std._Equal_allocators tag)
+	internal unsafe static void StringMoveAssign(std.@string* c, std.@string* _Right, std._Equal_allocators tag)
 	{
-		aku(c);
-		akx(c, _Right);
+		StringTidy(c);
+		StringTakeContents(c, _Right);
 	}
 
-	internal unsafe static void aww(std.string_const_iterator* c, std.string_const_iterator* _Right)
+	internal unsafe static void StringConstIteratorCompat(std.string_const_iterator* c, std.string_const_iterator* _Right)
 	{
 	}
 
@@ -793,7 +793,7 @@ internal partial class Module1
 	{
 	}
 
-	internal unsafe static int* awz(int* _Left, int* _Right)
+	internal unsafe static int* Min(int* _Left, int* _Right)
 	{
 		int* result;
 		// When the values are equal, the left pointer is returned.
@@ -809,7 +809,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool axg(std.@string* _Str, std.regex* _Re, std.regex_constants.match_flag_type _Flgs)
+	internal unsafe static bool RegexSearch(std.@string* _Str, std.regex* _Re, std.regex_constants.match_flag_type _Flgs)
 	{
 		uint capacity = (uint)*(int*)((byte*)_Str + 20);
 		sbyte* start = (sbyte*)_Str;
@@ -825,7 +825,7 @@ internal partial class Module1
 		}
 		// The regex search runs over the whole string from start to start + size, with match_any
 		// added to the caller's flags.
-		return baa(first, start + size, null, _Re, _Flgs | std.regex_constants.match_flag_type.match_any, true);
+		return RegexSearchRange(first, start + size, null, _Re, _Flgs | std.regex_constants.match_flag_type.match_any, true);
 	}
 
 	internal unsafe static std.filebuf* axm(std.filebuf* _Val)
@@ -853,12 +853,12 @@ internal partial class Module1
 		return _Ptr;
 	}
 
-	internal unsafe static void axr(std.allocator* allocator, CWorkshopItem** _Ptr, CWorkshopItem** c)
+	internal unsafe static void AllocatorConstruct(std.allocator* allocator, CWorkshopItem** _Ptr, CWorkshopItem** c)
 	{
 		*(int*)_Ptr = *(int*)c;
 	}
 
-	internal unsafe static std.compressed_pair* axt(std.compressed_pair* c, std._Zero_then_variadic_args_t tag)
+	internal unsafe static std.compressed_pair* CompressedPairInit(std.compressed_pair* c, std._Zero_then_variadic_args_t tag)
 	{
 		*(int*)c = 0;
 		*(int*)((byte*)c + 4) = 0;
@@ -866,7 +866,7 @@ internal partial class Module1
 		return c;
 	}
 
-	internal unsafe static uint axu(sbyte* _First, uint _Count)
+	internal unsafe static uint Fnv1aHash(sbyte* _First, uint _Count)
 	{
 		uint index = 0u;
 		uint hash = 2166136261u;
@@ -897,7 +897,7 @@ internal partial class Module1
 		return _Val;
 	}
 
-	internal unsafe static void ayb(CWorkshopItem** _First, CWorkshopItem** _Last, std.allocator* _Al)
+	internal unsafe static void DestroyRange(CWorkshopItem** _First, CWorkshopItem** _Last, std.allocator* _Al)
 	{
 	}
 
@@ -905,9 +905,9 @@ internal partial class Module1
 	{
 	}
 
-	internal unsafe static void ayd(std.vector* c, CWorkshopItem** _First, CWorkshopItem** _Last)
+	internal unsafe static void VectorAssign(std.vector* c, CWorkshopItem** _First, CWorkshopItem** _Last)
 	{
-		baj(c, _First, _Last, default(std.forward_iterator_tag));
+		VectorAssignRange(c, _First, _Last, default(std.forward_iterator_tag));
 	}
 
 	internal unsafe static CWorkshopItem** aye(CWorkshopItem*** _It)
@@ -946,7 +946,7 @@ internal partial class Module1
 	internal unsafe static void ayr(std.nq* c)
 	{
 		std.nr* holder = (std.nr*)((byte*)c + 20);
-		azt((std.nt*)holder);
+		ReleaseFacetHolder((std.nt*)holder);
 	}
 
 	/// <summary>
@@ -962,10 +962,10 @@ internal partial class Module1
 
 	internal unsafe static void ayv(std.nr* c)
 	{
-		azt((std.nt*)c);
+		ReleaseFacetHolder((std.nt*)c);
 	}
 
-	internal unsafe static std.vector_val* ayw(std.vector_val* c)
+	internal unsafe static std.vector_val* VectorValInit(std.vector_val* c)
 	{
 		*(int*)c = 0;
 		*(int*)((byte*)c + 4) = 0;
@@ -973,7 +973,7 @@ internal partial class Module1
 		return c;
 	}
 
-	internal unsafe static uint ayz(std.vector* c, uint _Newsize)
+	internal unsafe static uint VectorCalculateGrowth(std.vector* c, uint _Newsize)
 	{
 		uint capacity = (uint)(*(int*)((byte*)c + 8) - *(int*)c >> 2);
 		uint growth = capacity >> 1;
@@ -997,36 +997,36 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static void aza(std.vector* c, CWorkshopItem** _First, CWorkshopItem** _Last, CWorkshopItem** _Dest)
+	internal unsafe static void VectorUmoveIfNoexcept(std.vector* c, CWorkshopItem** _First, CWorkshopItem** _Last, CWorkshopItem** _Dest)
 	{
-		bal(_First, _Last, _Dest, (std.allocator*)c);
+		UninitializedMove(_First, _Last, _Dest, (std.allocator*)c);
 	}
 
-	internal unsafe static CWorkshopItem** azb(std.vector* c, CWorkshopItem** _First, CWorkshopItem** _Last, CWorkshopItem** _Dest)
+	internal unsafe static CWorkshopItem** VectorUmove(std.vector* c, CWorkshopItem** _First, CWorkshopItem** _Last, CWorkshopItem** _Dest)
 	{
-		return bal(_First, _Last, _Dest, (std.allocator*)c);
+		return UninitializedMove(_First, _Last, _Dest, (std.allocator*)c);
 	}
 
-	internal unsafe static uint azc(std.vector* c)
+	internal unsafe static uint VectorMaxSize(std.vector* c)
 	{
 		return 1073741823u;
 	}
 
-	internal unsafe static CWorkshopItem** azd(std.allocator* c, uint _Count)
+	internal unsafe static CWorkshopItem** AllocatorAllocate(std.allocator* c, uint _Count)
 	{
-		// A count above the limit would overflow the 4-byte multiply, so ahu is called before any
-		// size is computed.
+		// A count above the limit would overflow the 4-byte multiply, so ThrowLengthError is called
+		// before any size is computed.
 		if (_Count > 1073741823u)
 		{
-			ahu();
+			ThrowLengthError();
 		}
 		uint byteCount = _Count * 4u;
 		void* result;
-		// Blocks of 4096 bytes or more go through anl, smaller ones through new, and a zero count
-		// returns null without allocating.
+		// Blocks of 4096 bytes or more go through AllocateLarge, smaller ones through new, and a zero
+		// count returns null without allocating.
 		if (byteCount >= 4096u)
 		{
-			result = anl(byteCount);
+			result = AllocateLarge(byteCount);
 		}
 		else if (byteCount != 0u)
 		{
@@ -1049,7 +1049,7 @@ internal partial class Module1
 		return c;
 	}
 
-	internal unsafe static std.string_const_iterator* awl(std.@string* c, std.string_const_iterator* e)
+	internal unsafe static std.string_const_iterator* StringEnd(std.@string* c, std.string_const_iterator* e)
 	{
 		sbyte* data = (sbyte*)c;
 		if ((uint)*(int*)((byte*)c + 20) >= 16u)
@@ -1060,7 +1060,7 @@ internal partial class Module1
 		return e;
 	}
 
-	internal unsafe static std.string_const_iterator* awm(std.@string* c, std.string_const_iterator* e)
+	internal unsafe static std.string_const_iterator* StringBegin(std.@string* c, std.string_const_iterator* e)
 	{
 		sbyte* data = (sbyte*)c;
 		if ((uint)*(int*)((byte*)c + 20) >= 16u)
@@ -1076,7 +1076,7 @@ internal partial class Module1
 		return c;
 	}
 
-	internal unsafe static int azj(sbyte* _First1, sbyte* _First2, uint _Count)
+	internal unsafe static int CharCompare(sbyte* _First1, sbyte* _First2, uint _Count)
 	{
 		for (uint index = 0u; index < _Count; index++)
 		{
@@ -1102,6 +1102,6 @@ internal partial class Module1
 
 	internal unsafe static void azm(std.ns* c)
 	{
-		azt((std.nt*)c);
+		ReleaseFacetHolder((std.nt*)c);
 	}
 }

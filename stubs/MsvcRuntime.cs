@@ -94,17 +94,17 @@ internal partial class Module1
 		return HeapAlloc(size);
 	}
 
-	internal unsafe static void* anl(uint size)
+	internal unsafe static void* AllocateLarge(uint size)
 	{
 		return HeapAlloc(size);
 	}
 
-	internal unsafe static void* byx(uint size)
+	internal unsafe static void* Allocate(uint size)
 	{
 		return HeapAlloc(size);
 	}
 
-	internal unsafe static void byz(void* p)
+	internal unsafe static void Free(void* p)
 	{
 		if (p == null)
 		{
@@ -119,31 +119,31 @@ internal partial class Module1
 		}
 	}
 
-	internal static void ahu()
+	internal static void ThrowLengthError()
 	{
 		throw new ArgumentOutOfRangeException("_Count", "vector too long");
 	}
 
-	internal static void awv()
+	internal static void ThrowOutOfRange()
 	{
 		throw new ArgumentOutOfRangeException("_Off", "invalid string position");
 	}
 
-	internal unsafe static void atz(std.vector* c, CWorkshopItem** _Val)
+	internal unsafe static void VectorEmplaceBack(std.vector* c, CWorkshopItem** _Val)
 	{
 		int value = *(int*)_Val;
 		int end = *(int*)((byte*)c + 4);
 		if (end == *(int*)((byte*)c + 8))
 		{
 			uint size = (uint)(end - *(int*)c >> 2);
-			if (size == azc(c))
+			if (size == VectorMaxSize(c))
 			{
-				ahu();
+				ThrowLengthError();
 			}
-			uint capacity = ayz(c, size + 1u);
-			CWorkshopItem** buffer = azd((std.allocator*)c, capacity);
-			end = (int)bal((CWorkshopItem**)*(int*)c, (CWorkshopItem**)end, buffer, (std.allocator*)c);
-			byz((void*)*(int*)c);
+			uint capacity = VectorCalculateGrowth(c, size + 1u);
+			CWorkshopItem** buffer = AllocatorAllocate((std.allocator*)c, capacity);
+			end = (int)UninitializedMove((CWorkshopItem**)*(int*)c, (CWorkshopItem**)end, buffer, (std.allocator*)c);
+			Free((void*)*(int*)c);
 			*(int*)c = (int)buffer;
 			*(int*)((byte*)c + 8) = (int)buffer + (int)(capacity * 4u);
 		}
@@ -151,26 +151,26 @@ internal partial class Module1
 		*(int*)((byte*)c + 4) = end + 4;
 	}
 
-	internal unsafe static void avm(std.vector* c)
+	internal unsafe static void VectorTidy(std.vector* c)
 	{
-		byz((void*)*(int*)c);
-		auc(c);
+		Free((void*)*(int*)c);
+		VectorInit(c);
 	}
 
-	internal unsafe static void baj(std.vector* c, CWorkshopItem** _First, CWorkshopItem** _Last, std.forward_iterator_tag tag)
+	internal unsafe static void VectorAssignRange(std.vector* c, CWorkshopItem** _First, CWorkshopItem** _Last, std.forward_iterator_tag tag)
 	{
 		uint count = (uint)((byte*)_Last - (byte*)_First >> 2);
 		if (count > (uint)(*(int*)((byte*)c + 8) - *(int*)c >> 2))
 		{
-			avm(c);
-			CWorkshopItem** buffer = azd((std.allocator*)c, count);
+			VectorTidy(c);
+			CWorkshopItem** buffer = AllocatorAllocate((std.allocator*)c, count);
 			*(int*)c = (int)buffer;
 			*(int*)((byte*)c + 8) = (int)buffer + (int)(count * 4u);
 		}
-		*(int*)((byte*)c + 4) = (int)bal(_First, _Last, (CWorkshopItem**)*(int*)c, (std.allocator*)c);
+		*(int*)((byte*)c + 4) = (int)UninitializedMove(_First, _Last, (CWorkshopItem**)*(int*)c, (std.allocator*)c);
 	}
 
-	internal unsafe static CWorkshopItem** bal(CWorkshopItem** _First, CWorkshopItem** _Last, CWorkshopItem** _Dest, std.allocator* _Al)
+	internal unsafe static CWorkshopItem** UninitializedMove(CWorkshopItem** _First, CWorkshopItem** _Last, CWorkshopItem** _Dest, std.allocator* _Al)
 	{
 		uint byteCount = (uint)((byte*)_Last - (byte*)_First);
 		memmove(_Dest, _First, byteCount);
@@ -185,7 +185,7 @@ internal partial class Module1
 	{
 		if (_Newsize > 2147483646u)
 		{
-			ahu();
+			ThrowLengthError();
 		}
 		uint capacity = (uint)*(int*)((byte*)c + 20);
 		uint newCapacity = _Newsize | 15u;
@@ -198,13 +198,13 @@ internal partial class Module1
 		memmove(buffer, _Ptr, _Keep);
 		if (capacity >= 16u)
 		{
-			byz((void*)*(int*)c);
+			Free((void*)*(int*)c);
 		}
 		*(int*)c = (int)buffer;
 		*(int*)((byte*)c + 20) = (int)newCapacity;
 	}
 
-	internal unsafe static std.@string* avy(std.@string* c, sbyte* _Ptr, uint _Count)
+	internal unsafe static std.@string* StringAssign(std.@string* c, sbyte* _Ptr, uint _Count)
 	{
 		if (_Count > (uint)*(int*)((byte*)c + 20))
 		{
@@ -212,58 +212,58 @@ internal partial class Module1
 		}
 		else
 		{
-			memmove(avu(c), _Ptr, _Count);
+			memmove(StringPtr(c), _Ptr, _Count);
 		}
-		avr(c, _Count);
+		StringSetSize(c, _Count);
 		return c;
 	}
 
-	internal unsafe static std.@string* aog(std.@string* c, uint _Count, sbyte _Ch)
+	internal unsafe static std.@string* StringAppend(std.@string* c, uint _Count, sbyte _Ch)
 	{
-		uint size = avs(c);
+		uint size = StringSize(c);
 		if (_Count > 2147483646u - size)
 		{
-			ahu();
+			ThrowLengthError();
 		}
 		if (size + _Count > (uint)*(int*)((byte*)c + 20))
 		{
-			GrowString(c, size + _Count, avu(c), size);
+			GrowString(c, size + _Count, StringPtr(c), size);
 		}
-		sbyte* data = avu(c);
+		sbyte* data = StringPtr(c);
 		for (uint index = 0u; index < _Count; index++)
 		{
 			data[size + index] = _Ch;
 		}
-		avr(c, size + _Count);
+		StringSetSize(c, size + _Count);
 		return c;
 	}
 
-	internal unsafe static std.@string* awn(std.@string* c, uint _Off, uint _Count)
+	internal unsafe static std.@string* StringEraseUnchecked(std.@string* c, uint _Off, uint _Count)
 	{
-		uint size = avs(c);
+		uint size = StringSize(c);
 		if (_Count > size - _Off)
 		{
 			_Count = size - _Off;
 		}
-		sbyte* data = avu(c);
+		sbyte* data = StringPtr(c);
 		memmove(data + _Off, data + _Off + _Count, size - _Off - _Count);
-		avr(c, size - _Count);
+		StringSetSize(c, size - _Count);
 		return c;
 	}
 
-	internal unsafe static void aku(std.@string* c)
+	internal unsafe static void StringTidy(std.@string* c)
 	{
 		if ((uint)*(int*)((byte*)c + 20) >= 16u)
 		{
-			byz((void*)*(int*)c);
+			Free((void*)*(int*)c);
 		}
 		*(int*)((byte*)c + 20) = 15;
-		avr(c, 0u);
+		StringSetSize(c, 0u);
 	}
 
-	internal unsafe static void akx(std.@string* c, std.@string* _Right)
+	internal unsafe static void StringTakeContents(std.@string* c, std.@string* _Right)
 	{
-		uint size = avs(_Right);
+		uint size = StringSize(_Right);
 		if ((uint)*(int*)((byte*)_Right + 20) >= 16u)
 		{
 			*(int*)c = *(int*)_Right;
@@ -275,37 +275,37 @@ internal partial class Module1
 		*(int*)((byte*)c + 16) = (int)size;
 		*(int*)((byte*)c + 20) = *(int*)((byte*)_Right + 20);
 		*(int*)((byte*)_Right + 20) = 15;
-		avr(_Right, 0u);
+		StringSetSize(_Right, 0u);
 	}
 
-	internal unsafe static sbyte* cao(std.streambuf* c)
+	internal unsafe static sbyte* StreambufEback(std.streambuf* c)
 	{
 		return (sbyte*)*(int*)((byte*)c + 4);
 	}
 
-	internal unsafe static sbyte* can(std.streambuf* c)
+	internal unsafe static sbyte* StreambufGptr(std.streambuf* c)
 	{
 		return (sbyte*)*(int*)((byte*)c + 8);
 	}
 
-	internal unsafe static sbyte* cal(std.streambuf* c)
+	internal unsafe static sbyte* StreambufEgptr(std.streambuf* c)
 	{
 		return (sbyte*)*(int*)((byte*)c + 12);
 	}
 
-	internal unsafe static void cai(std.streambuf* c)
+	internal unsafe static void StreambufStepBack(std.streambuf* c)
 	{
 		*(int*)((byte*)c + 8) -= 1;
 	}
 
-	internal unsafe static void cas(std.streambuf* c, sbyte* _First, sbyte* _Next, sbyte* _Last)
+	internal unsafe static void StreambufSetg(std.streambuf* c, sbyte* _First, sbyte* _Next, sbyte* _Last)
 	{
 		*(int*)((byte*)c + 4) = (int)_First;
 		*(int*)((byte*)c + 8) = (int)_Next;
 		*(int*)((byte*)c + 12) = (int)_Last;
 	}
 
-	internal unsafe static void car(std.streambuf* c)
+	internal unsafe static void StreambufInit(std.streambuf* c)
 	{
 		for (int offset = 4; offset <= 24; offset += 4)
 		{
@@ -313,9 +313,9 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static void avd(std.filebuf* c, int _File, std.filebuf._Initfl _Which)
+	internal unsafe static void FilebufInit(std.filebuf* c, int _File, std.filebuf._Initfl _Which)
 	{
-		car((std.streambuf*)c);
+		StreambufInit((std.streambuf*)c);
 		*(int*)((byte*)c + 56) = 0;
 		*(int*)((byte*)c + 76) = _File;
 		*(int*)((byte*)c + 80) = 0;
@@ -359,39 +359,39 @@ internal partial class Module1
 	{
 		if (p != 0 && --*(int*)((byte*)p + 4) == 0)
 		{
-			byz((void*)p);
+			Free((void*)p);
 		}
 	}
 
-	internal unsafe static std._Facet_base* ayl(std.locale* _Loc)
+	internal unsafe static std._Facet_base* UseCtype(std.locale* _Loc)
 	{
 		return (std._Facet_base*)LocaleFacet(_Loc, 8);
 	}
 
-	internal unsafe static std.collate* axa(std.locale* _Loc)
+	internal unsafe static std.collate* UseCollate(std.locale* _Loc)
 	{
 		return (std.collate*)LocaleFacet(_Loc, 12);
 	}
 
-	internal unsafe static std.codecvt* axl(std.locale* _Loc)
+	internal unsafe static std.codecvt* UseCodecvt(std.locale* _Loc)
 	{
 		return (std.codecvt*)LocaleFacet(_Loc, 16);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool bzi(std.codecvt_base* c)
+	internal unsafe static bool CodecvtAlwaysNoconv(std.codecvt_base* c)
 	{
 		return *((byte*)c + 8) != 0;
 	}
 
-	internal unsafe static void apb(std.locale* c)
+	internal unsafe static void LocaleRelease(std.locale* c)
 	{
 		int implementation = *(int*)c;
 		*(int*)c = 0;
 		ReleaseReference(implementation);
 	}
 
-	internal unsafe static void azt(std.nt* c)
+	internal unsafe static void ReleaseFacetHolder(std.nt* c)
 	{
 		int facet = *(int*)c;
 		*(int*)c = 0;
@@ -400,9 +400,9 @@ internal partial class Module1
 
 	/// <summary>
 	/// The UTF-8 codecvt's length: the bytes of at most _Count whole characters of up to 6 bytes
-	/// (aso) from _First1.
+	/// (CodecvtUtf8MaxLength) from _First1.
 	/// </summary>
-	internal unsafe static int axf(std.codecvt_utf8* c, _Mbstatet* _State, sbyte* _First1, sbyte* _Last1, uint _Count)
+	internal unsafe static int Utf8CharsLength(std.codecvt_utf8* c, _Mbstatet* _State, sbyte* _First1, sbyte* _Last1, uint _Count)
 	{
 		sbyte* next = _First1;
 		for (uint characters = 0u; characters < _Count && next < _Last1; characters++)
@@ -426,7 +426,7 @@ internal partial class Module1
 	{
 		uint length1 = (uint)(_Last1 - _First1);
 		uint length2 = (uint)(_Last2 - _First2);
-		int comparison = azj(_First1, _First2, (length1 < length2) ? length1 : length2);
+		int comparison = CharCompare(_First1, _First2, (length1 < length2) ? length1 : length2);
 		if (comparison != 0)
 		{
 			return comparison;
@@ -439,7 +439,7 @@ internal partial class Module1
 	/// match must start at _First. A regex without a pattern matches nothing.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool baa(sbyte* _First, sbyte* _Last, void* _Matches, std.regex* _Re, std.regex_constants.match_flag_type _Flgs, bool _Search)
+	internal unsafe static bool RegexSearchRange(sbyte* _First, sbyte* _Last, void* _Matches, std.regex* _Re, std.regex_constants.match_flag_type _Flgs, bool _Search)
 	{
 		sbyte* pattern = (sbyte*)*(int*)_Re;
 		if (pattern == null)
@@ -447,7 +447,7 @@ internal partial class Module1
 			return false;
 		}
 		string text = new string(_First, 0, (int)(_Last - _First), Encoding.UTF8);
-		Match match = Regex.Match(text, new string(pattern, 0, (int)avj(pattern), Encoding.UTF8));
+		Match match = Regex.Match(text, new string(pattern, 0, (int)CStringLength(pattern), Encoding.UTF8));
 		return match.Success && (_Search || match.Index == 0);
 	}
 

@@ -16,8 +16,8 @@ namespace WorkshopInstaller.Tests
                 Assert.True((ulong)converted < 0x80000000ul);
                 char* none = Module1.CodePageToUnicode(65001, (sbyte*)empty);
                 Assert.Equal('\0', *none);
-                Module1.byz(converted);
-                Module1.byz(none);
+                Module1.Free(converted);
+                Module1.Free(none);
             }
             Assert.True(Module1.CodePageToUnicode(65001, null) == null);
         }
@@ -26,13 +26,13 @@ namespace WorkshopInstaller.Tests
         public void VectorGrowsPastItsCapacityWithItsElementsIntact()
         {
             std.vector* vector = (std.vector*)Module1.@new(12u);
-            Module1.auc(vector);
+            Module1.VectorInit(vector);
             int capacity = 0;
             int grown = 0;
             for (int i = 1; i <= 100; i++)
             {
                 global::CWorkshopItem* item = (global::CWorkshopItem*)(i * 16);
-                Module1.aty(vector, &item);
+                Module1.VectorPushBack(vector, &item);
                 int newCapacity = *(int*)((byte*)vector + 8) - *(int*)vector >> 2;
                 grown += (newCapacity != capacity) ? 1 : 0;
                 capacity = newCapacity;
@@ -43,7 +43,7 @@ namespace WorkshopInstaller.Tests
             {
                 Assert.Equal((i + 1) * 16, ((int*)*(int*)vector)[i]);
             }
-            Module1.avm(vector);
+            Module1.VectorTidy(vector);
             Assert.Equal(0, *(int*)vector);
         }
 

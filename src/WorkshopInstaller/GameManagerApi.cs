@@ -53,7 +53,7 @@ namespace WorkshopInstaller
                 global::CWorkshopItem* item = (global::CWorkshopItem*)*(int*)(*(int*)items + index * 4);
                 ulong size = 0ul;
                 uint time = 0u;
-                Module1.byz((void*)*(int*)((byte*)item + 44));
+                Module1.Free((void*)*(int*)((byte*)item + 44));
                 *(int*)((byte*)item + 44) = 0;
                 if (Module1.SteamUGC_GetItemInstallInfo(Module1.GetItemID(item), &size, folder, 4096u, &time))
                 {
@@ -71,13 +71,13 @@ namespace WorkshopInstaller
         /// </summary>
         private static void ItemDetailsReceived(CMainModule* c, global::CWorkshopItem* item, sbyte* title, sbyte* description, ulong authorId)
         {
-            Module1.byz((void*)*(int*)((byte*)item + 8));
-            Module1.byz((void*)*(int*)((byte*)item + 12));
+            Module1.Free((void*)*(int*)((byte*)item + 8));
+            Module1.Free((void*)*(int*)((byte*)item + 12));
             *(int*)((byte*)item + 8) = (int)Module1.CodePageToUnicode(65001, title);
             *(int*)((byte*)item + 12) = (int)Module1.CodePageToUnicode(65001, description);
             *(ulong*)((byte*)item + 16) = authorId;
             *(int*)((byte*)c + 4) = (int)item;
-            Module1.aty((std.vector*)((byte*)c + 24), &item);
+            Module1.VectorPushBack((std.vector*)((byte*)c + 24), &item);
             int received = ++*(int*)((byte*)c + 36);
             Module1.SetLoading(c, received * 100 / Module1.GetItemTotal(c));
         }
