@@ -46,9 +46,9 @@ namespace WorkshopInstaller
         /// False removes the Cancel button; true puts it back, so the shared instance can offer
         /// Cancel again after a prompt without it.
         /// </summary>
-        public void SetMode(bool com)
+        public void SetMode(bool withCancel)
         {
-            if (!com)
+            if (!withCancel)
             {
                 GroupBottom.Controls.RemoveByKey("CancelButton");
             }
@@ -63,9 +63,7 @@ namespace WorkshopInstaller
             if (components != null)
             {
                 components.Dispose();
-                return;
             }
-            return;
         }
 
         private void InitializeComponent()
@@ -131,7 +129,7 @@ namespace WorkshopInstaller
             this.CancelButton.TabIndex = 1;
             this.CancelButton.Text = "Cancel";
             this.CancelButton.UseVisualStyleBackColor = true;
-            this.CancelButton.Click += new EventHandler(this.button1_Click);
+            this.CancelButton.Click += new EventHandler(this.CancelButton_Click);
             this.groupMiddle.Controls.Add(this.TextMain);
             this.groupMiddle.Dock = DockStyle.Fill;
             this.groupMiddle.Location = new Point(7, 64);
@@ -179,7 +177,7 @@ namespace WorkshopInstaller
 
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void CancelButton_Click(object sender, EventArgs e)
         {
 
         }

@@ -52,9 +52,7 @@ namespace WorkshopInstaller
             if (components != null)
             {
                 components.Dispose();
-                return;
             }
-            return;
         }
 
         private void InitializeComponent()

@@ -36,8 +36,7 @@ namespace WorkshopInstaller
 
         /// <summary>
         /// The worker starts before GameManagerApi.Start, so LoadItems can run on the worker while
-        /// Start runs on this thread. GC.KeepAlive keeps the form reachable until both calls have
-        /// returned.
+        /// Start runs on this thread.
         /// </summary>
         public unsafe void InitializeForm()
         {
@@ -50,7 +49,6 @@ namespace WorkshopInstaller
             m_pBckWorker.RunWorkerAsync();
 
             GameManagerApi.Start(GameManagerApi.GetInstance());
-            GC.KeepAlive(this);
         }
 
         /// <summary>
@@ -69,7 +67,6 @@ namespace WorkshopInstaller
         public unsafe void m_pBckWorkerWork(object sender, DoWorkEventArgs e)
         {
             GameManagerApi.LoadItems(GameManagerApi.GetInstance());
-            GC.KeepAlive(this);
         }
 
         /// <summary>
@@ -93,11 +90,9 @@ namespace WorkshopInstaller
 
                 LoadingProgress.Value = (int)value;
 
-                items = (int*)((byte*)GameManagerApi.GetInstance() + 24);
                 uint loaded = (uint)(items[1] - items[0] >> 2);
                 LoadingLabel.Text = "Loading " + loaded + " of " + GameManagerApi.GetItemTotal(GameManagerApi.GetInstance());
             }
-            GC.KeepAlive(this);
         }
 
         /// <summary>
@@ -112,7 +107,7 @@ namespace WorkshopInstaller
             }
             else
             {
-                *(sbyte*)((byte*)GameManagerApi.GetInstance() + 8) = (sbyte)1;
+                *(sbyte*)((byte*)GameManagerApi.GetInstance() + 8) = 1;
                 LoadingProgress.Value = 100;
                 this.Hide();
 
@@ -129,9 +124,6 @@ namespace WorkshopInstaller
                     ManagerForm.GetInstance().FillDataGrid();
                 }
             }
-
-            GC.KeepAlive(this);
-            return;
         }
 
         private void DisposeComponents()
@@ -139,9 +131,7 @@ namespace WorkshopInstaller
             if (components != null)
             {
                 components.Dispose();
-                return;
             }
-            return;
         }
 
         private void InitializeComponent()

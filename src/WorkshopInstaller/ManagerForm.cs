@@ -88,27 +88,26 @@ namespace WorkshopInstaller
 
         public void FillDataGrid()
         {
-            DataGridView dataGridView = ItemsDataGrid;
-            dataGridView.Rows.Clear();
+            ItemsDataGrid.Rows.Clear();
             if (Program.m_pItemCache.Items.Count != 0)
             {
                 for (int i = 0; i < Program.m_pItemCache.Items.Count; i++)
                 {
                     // Rows are added in item order before the sort, so row i still matches item i
                     // when SetRow runs.
-                    dataGridView.Rows.Add();
+                    ItemsDataGrid.Rows.Add();
                     SetRow(i);
                 }
                 sort();
-                dataGridView.Focus();
+                ItemsDataGrid.Focus();
             }
         }
 
         public void sort()
         {
-            // When nothing is sorted yet, column 3 (Title) is used. Otherwise the user's sort
+            // When nothing is sorted yet, the Title column is used. Otherwise the user's sort
             // column is kept across refills.
-            DataGridViewColumn dataGridViewColumn = ((ItemsDataGrid.SortedColumn == null) ? ItemsDataGrid.Columns[3] : ItemsDataGrid.SortedColumn);
+            DataGridViewColumn dataGridViewColumn = ((ItemsDataGrid.SortedColumn == null) ? TitleColumn : ItemsDataGrid.SortedColumn);
             DataGridViewColumn sortedColumn = ItemsDataGrid.SortedColumn;
             ListSortDirection direction = ((sortedColumn == null) ? ((sortedColumn == dataGridViewColumn && ItemsDataGrid.SortOrder == SortOrder.Ascending) ? ListSortDirection.Descending : ListSortDirection.Ascending) : ListSortDirection.Ascending);
             if (dataGridViewColumn == null)
@@ -117,8 +116,7 @@ namespace WorkshopInstaller
                 return;
             }
             ItemsDataGrid.Sort(dataGridViewColumn, direction);
-            SortOrder glyphDirection = ((direction != ListSortDirection.Ascending) ? SortOrder.Descending : SortOrder.Ascending);
-            dataGridViewColumn.HeaderCell.SortGlyphDirection = glyphDirection;
+            dataGridViewColumn.HeaderCell.SortGlyphDirection = ((direction != ListSortDirection.Ascending) ? SortOrder.Descending : SortOrder.Ascending);
         }
 
         public void m_ItemsDataGrid_Sorted(object sender, EventArgs e)
@@ -128,11 +126,9 @@ namespace WorkshopInstaller
 
         public void m_dataGridView_RowPrePaint(object sender, DataGridViewRowPrePaintEventArgs e)
         {
-            DataGridView dataGridView = ItemsDataGrid;
             if (e.RowIndex % 2 != 0)
             {
-                Color lightGray = Color.LightGray;
-                dataGridView.Rows[e.RowIndex].DefaultCellStyle.BackColor = lightGray;
+                ItemsDataGrid.Rows[e.RowIndex].DefaultCellStyle.BackColor = Color.LightGray;
             }
         }
 
@@ -140,29 +136,24 @@ namespace WorkshopInstaller
         {
             if (e.ListChangedType != ListChangedType.ItemDeleted)
             {
-                DataGridView dataGridView = ItemsDataGrid;
-                DataGridView dataGridView2 = dataGridView;
-                DataGridViewCellStyle dataGridViewCellStyle = dataGridView.DefaultCellStyle.Clone();
-                Color green = Color.Green;
-                dataGridViewCellStyle.BackColor = green;
-                DataGridViewCellStyle defaultCellStyle = ItemsDataGrid.DefaultCellStyle.Clone();
-                Color lightGray = Color.LightGray;
-                defaultCellStyle.BackColor = lightGray;
-                for (int i = 0; i < dataGridView2.Rows.Count; i++)
+                DataGridViewCellStyle greenStyle = ItemsDataGrid.DefaultCellStyle.Clone();
+                greenStyle.BackColor = Color.Green;
+                DataGridViewCellStyle grayStyle = ItemsDataGrid.DefaultCellStyle.Clone();
+                grayStyle.BackColor = Color.LightGray;
+                for (int i = 0; i < ItemsDataGrid.Rows.Count; i++)
                 {
-                    DataGridViewRow dataGridViewRow = dataGridView2.Rows[i];
+                    DataGridViewRow dataGridViewRow = ItemsDataGrid.Rows[i];
                     // Column 6 is DBID. Odd values get green and even values get light gray. A
                     // null cell converts to 0 and gets gray, and non-numeric text throws.
-                    dataGridViewRow.DefaultCellStyle = ((Convert.ToInt32(dataGridViewRow.Cells[6].Value) % 2 != 0) ? dataGridViewCellStyle : defaultCellStyle);
+                    dataGridViewRow.DefaultCellStyle = ((Convert.ToInt32(dataGridViewRow.Cells[6].Value) % 2 != 0) ? greenStyle : grayStyle);
                 }
             }
         }
 
         public void InitWorker()
         {
-            BackgroundWorker backgroundWorker = new BackgroundWorker();
-            m_pBckWorker = backgroundWorker;
-            backgroundWorker.WorkerReportsProgress = true;
+            m_pBckWorker = new BackgroundWorker();
+            m_pBckWorker.WorkerReportsProgress = true;
             m_pBckWorker.WorkerSupportsCancellation = true;
             m_pBckWorker.RunWorkerCompleted += m_pBckWorkerCompleted;
             m_pBckWorker.DoWork += m_pBckWorkerWork;
@@ -196,20 +187,19 @@ namespace WorkshopInstaller
             CWorkshopItem currentItem = Program.m_pItemCache.pCurrentItem;
             if (currentItem != null)
             {
-                float num = (float)(100.0 / (float)Program.m_pItemCache.GetItemsPending());
-                num = (float)((double)(float)Program.m_pItemCache.ProcessedItems.Count * (double)num);
+                float percent = (float)(100.0 / (float)Program.m_pItemCache.GetItemsPending());
+                percent = (float)((float)Program.m_pItemCache.ProcessedItems.Count * (double)percent);
                 // Processed can outgrow pending, and ProgressBar throws above its default maximum
                 // of 100, so the value is capped.
-                if (num > 100.0)
+                if (percent > 100.0)
                 {
-                    num = 100f;
+                    percent = 100f;
                 }
-                LoadingProgress.Value = Convert.ToInt32(num);
+                LoadingProgress.Value = Convert.ToInt32(percent);
                 if (ItemsDataGrid.Enabled)
                 {
                     // UpdateItem looks rows up by the item ID as a base-10 string.
-                    string strItemID = Convert.ToString((long)currentItem.GetItemID(), 10);
-                    UpdateItem(strItemID);
+                    UpdateItem(Convert.ToString((long)currentItem.GetItemID(), 10));
                 }
             }
         }
