@@ -36,7 +36,7 @@ internal partial class Module1
 			CMainModule* c = (CMainModule*)@new(44u);
 			*(int*)c = 0;
 			*(int*)((byte*)c + 4) = 0;
-			*(byte*)((byte*)c + 8) = 0;
+			*((byte*)c + 8) = 0;
 			VectorInit((std.vector*)((byte*)c + 12));
 			VectorInit((std.vector*)((byte*)c + 24));
 			*(int*)((byte*)c + 36) = 0;
@@ -54,7 +54,7 @@ internal partial class Module1
 					*(int*)((byte*)item + offset) = 0;
 				}
 				*(ulong*)item = ids[index];
-				*(byte*)((byte*)item + 40) = 1;
+				*((byte*)item + 40) = 1;
 				VectorPushBack((std.vector*)((byte*)c + 12), &item);
 			}
 			*(int*)((byte*)c + 40) = (int)count;

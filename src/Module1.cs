@@ -65,7 +65,7 @@ internal partial class Module1
 				text += "\r\n";
 			}
 		}
-		bool flag = true;
+		bool proceed = true;
 
 		// The dialog appears only when at least one mod file clashes; with no clashes, or an empty
 		// modFiles list, the result is true without asking.
@@ -75,15 +75,15 @@ internal partial class Module1
 			{
 				dialogForm.TextMain.Text = text;
 				System.Windows.Forms.DialogResult dialogResult = dialogForm.ShowDialog();
-				if (flag)
+				if (proceed)
 				{
 					// Only OK lets the install continue; closing the dialog any other way returns
 					// false.
-					flag = dialogResult == System.Windows.Forms.DialogResult.OK;
+					proceed = dialogResult == System.Windows.Forms.DialogResult.OK;
 				}
 			}
 		}
-		return flag;
+		return proceed;
 	}
 
 	/// <summary>
@@ -112,7 +112,7 @@ internal partial class Module1
 		// reports failure for a zero length.
 		if (length == 0)
 		{
-			char* empty = (char*)(void*)Allocate(2u);
+			char* empty = (char*)Allocate(2u);
 			*empty = '\0';
 			return empty;
 		}
@@ -129,7 +129,7 @@ internal partial class Module1
 		// bytes. A count above int.MaxValue becomes -1, so the allocation request is for
 		// 0xFFFFFFFF bytes instead of a wrapped small size.
 		int byteCount = (((uint)bufferLength <= 2147483647u) ? (bufferLength << 1) : (-1));
-		char* result = (char*)(void*)Allocate((uint)byteCount);
+		char* result = (char*)Allocate((uint)byteCount);
 		// The terminator is written before the second call because that call fills exactly
 		// wideLength units and adds none.
 		result[wideLength] = '\0';
@@ -549,7 +549,7 @@ internal partial class Module1
 			}
 			while (*end != 0);
 		}
-		return (uint)(int)(end - _Str);
+		return (uint)(end - _Str);
 	}
 
 	internal unsafe static std.allocator* VectorGetAllocator(std.vector* c)
@@ -748,7 +748,7 @@ internal partial class Module1
 	{
 		// _Count is in characters, so the byte count is doubled; memmove allows the ranges to
 		// overlap.
-		memmove((void*)_First1, (void*)_First2, _Count << 1);
+		memmove(_First1, _First2, _Count << 1);
 		return _First1;
 	}
 

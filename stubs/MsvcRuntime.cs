@@ -342,7 +342,7 @@ internal partial class Module1
 					classic[4] = (int)@new(12u);
 					*(int*)((byte*)classic[3] + 8) = 0;
 					*(int*)((byte*)classic[3] + 12) = 0;
-					*(byte*)((byte*)classic[4] + 8) = 1;
+					*((byte*)classic[4] + 8) = 1;
 					for (int facet = 2; facet <= 4; facet++)
 					{
 						*(int*)((byte*)classic[facet] + 4) = 1;
